@@ -1,0 +1,20 @@
+using SyleRel.AspectContainer;
+using UnityEngine;
+
+/// <summary>
+/// Calls Destroy on every aspect in the container that implements IDestroy.
+/// </summary>
+public static class DestroyExtensions
+{
+    static public void Destroy(this IContainer container)
+    {
+        foreach (var aspect in container.Aspects())
+        {
+            var awakeAspect = aspect as IDestroy;
+            if (awakeAspect != null)
+            {
+                awakeAspect.Destroy();
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace PRIRORIO.Battle
+{
+    public class MoveStartAction : GameAction
+    {
+        public Unit source;
+        /// <summary>
+        /// Same fields as MoveAction. Handlers tell the two apart only by type.
+        /// </summary>
+        public Vector3 des;
+
+        public MoveStartAction(Unit source, Vector3 des)
+        {
+            this.source = source;
+            this.des = des;
+        }
+    }
+}

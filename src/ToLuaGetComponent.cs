@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are both empty, so this component does nothing at runtime.
+/// </summary>
+public class ToLuaGetComponent : MonoBehaviour
+{
+
+
+    void Start()
+    {
+    }
+
+
+    void Update()
+    {
+
+    }
+}
