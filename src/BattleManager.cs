@@ -5,7 +5,6 @@ using SyleRel.AspectContainer;
 using PRIRORIO.Battle;
 using MiniJSON;
 using SyleRel.Extensions;
-using SyleRel.Animation;
 
 /// <summary>
 /// 管理战斗逻辑创建对象和战斗中显示对象的关系

@@ -2,10 +2,7 @@ using UnityEngine;
 using behaviac;
 using SyleRel.Notifications;
 using SyleRel.Extensions;
-using PRIRORIO.GameLogic.Data;
 using PRIRORIO.Battle;
-using PRIRORIO.GameLogic;
-using Exer;
 using DG.Tweening;
 
 /// <summary>

@@ -2,7 +2,6 @@ using PRIRORIO.Battle;
 using SyleRel.Notifications;
 using UnityEngine;
 using SyleRel.Extensions;
-using PRIRORIO.GameLogic.Data;
 
 public class HeroAgent : UnitAgent {
 

@@ -8,6 +8,7 @@ using Buffs;
 using DG.Tweening;
 using SyleRel.Notifications;
 using SyleRel.Extensions;
+using Hero = PRIRORIO.Battle.Hero;
 
     /// <summary>
     /// Player hero view: registers in the static hero list, drives the destination marker, and

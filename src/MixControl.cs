@@ -1,4 +1,3 @@
-using MyTool;
 using UnityEngine;
 
 /// <summary>

@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.AI;
 using behaviac;
-using PRIRORIO.GameLogic.Data;
 using SyleRel.Notifications;
 using SyleRel.Extensions;
 using PRIRORIO.Battle;
 using UnityEngine.SceneManagement;
-using Exer;
-using PRIRORIO.GameLogic;
 
 /// <summary>
 /// 1.行为树的接口名称中不要带有需要转译的字符，例如空格，标点符号，算术符号，建议只使用大小写字母和下划线
@@ -279,7 +276,7 @@ public class UnitAgent : Agent {
         m_agent.acceleration = 100;
         m_agent.stoppingDistance = 0.35f;
         m_moveDes = transform.position;
-        if (m_unit.mode == BattleMode.Offense) {
+        if (m_unit.mode == ControlModes.Human) {
             m_agent.avoidancePriority = priority;
             m_agent.speed = m_unit.msp;
         } else {

@@ -251,7 +251,7 @@ public class UnitView : MonoBehaviour
     private IEnumerator RotateWeapon(Transform hitPoint)
     {
         yield return new WaitForSeconds(0.5f);
-        if (Unit.mode == Unit.Mode.Move)
+        if (Unit is IMovable && ((IMovable)Unit).IsMoving)
         {
             Debug.Log(string.Format("<color=yellow>RotateWeapon:{0}</color>", weaponTrans.eulerAngles));
             weaponTrans.LookAt(hitPoint);

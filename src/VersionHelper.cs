@@ -18,9 +18,9 @@ public class VersionHelper
         {
             if (s_resVersion == null)
             {
-                if (File.Exists(Util.DataPath + "\\ResVersion.txt"))
+                if (File.Exists(Util.DataPath + "ResVersion.txt"))
                 {
-                    s_resVersion = File.ReadAllText(Util.DataPath + "\\ResVersion.txt").Replace("\r\n", string.Empty).Trim();
+                    s_resVersion = File.ReadAllText(Util.DataPath + "ResVersion.txt").Replace("\r\n", string.Empty).Trim();
                 }
             }
             return s_resVersion;
@@ -32,9 +32,9 @@ public class VersionHelper
         {
             if (s_patchIndex == null)
             {
-                if (File.Exists(Util.DataPath + "\\PatchIndex.txt"))
+                if (File.Exists(Util.DataPath + "PatchIndex.txt"))
                 {
-                    s_patchIndex = File.ReadAllText(Util.DataPath + "\\PatchIndex.txt").Replace("\r\n", string.Empty).Trim();
+                    s_patchIndex = File.ReadAllText(Util.DataPath + "PatchIndex.txt").Replace("\r\n", string.Empty).Trim();
                 }
             }
             return s_patchIndex;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PRIRORIO.Config;
-using PRIRORIO.Controller;
 using System.IO;
-using PRIRORIO.Model;
 using MiniJSON;
 using System.IO.Compression;
 
@@ -240,7 +237,7 @@ namespace CoreSystem
             float Dis = 0;
 
             //遍历当前种类下的装备
-            for (int i = 0; i < allTag.Count - 1; i++)
+            for (int i = 0; i < allTag.Count; i++)
             {
                 EquipInfo allEquipInfo = new EquipInfo();
                 string name = GetEquipName(type, allTag[i]);
@@ -298,8 +295,8 @@ namespace CoreSystem
             {
                 EquipData equipData = GetTatData(name);
                 EquipLevelData equipLevel = PrirorioDic.GetData("equipLevel", name) as EquipLevelData;
-                int EquipHpValue = equipData.Hp[equipLevel.Intensify];
-                int EquipDamageValue = equipData.Damage[equipLevel.Intensify];
+                int EquipHpValue = equipData.Hp[MixControl.GetMix(equipLevel.Intensify)];
+                int EquipDamageValue = equipData.Damage[MixControl.GetMix(equipLevel.Intensify)];
 
                 info.Hp = EquipHpValue;
                 info.Damage = EquipDamageValue;

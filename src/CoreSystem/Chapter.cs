@@ -1,11 +1,8 @@
 using UnityEngine;
-using PRIRORIO.Config;
-using PRIRORIO.Controller;
 using System.IO;
 using CoreSystem;
 using MiniJSON;
 using System.Collections.Generic;
-using PRIRORIO.Model;
 
 namespace CoreSystem
 {
@@ -78,10 +75,8 @@ namespace CoreSystem
                             var unlockCondValuesList = new List<int>();
                             foreach (object v in unlockCondValues)
                             {
-                                // Unlike the fields above, condition values are mixed again on
-                                // every load. A save that holds mixed values therefore ends up
-                                // mixed twice.
-                                unlockCondValuesList.Add(MixControl.SetMix(v.ToString()));
+                                // Like the fields above, the saved values are already mixed.
+                                unlockCondValuesList.Add(System.Convert.ToInt32(v));
                             }
                             chapterData.UnlockCondValue = unlockCondValuesList;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CoreSystem;
-using PRIRORIO.Config;
 using MiniJSON;
 using System;
 using System.Collections.Generic;

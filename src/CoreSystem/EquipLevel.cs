@@ -1,6 +1,4 @@
 using UnityEngine;
-using PRIRORIO.Config;
-using PRIRORIO.Controller;
 using System.IO;
 using CoreSystem;
 using MiniJSON;

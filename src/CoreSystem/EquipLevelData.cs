@@ -1,4 +1,3 @@
-using PRIRORIO.Config;
 using MiniJSON;
 using System;
 using System.Collections.Generic;

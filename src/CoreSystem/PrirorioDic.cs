@@ -25,7 +25,7 @@ namespace CoreSystem
         /// <summary>
         /// 玩家
         /// </summary>
-        public static PlayerData player;
+        public static PlayerData player { get { return Player.player; } set { Player.player = value; } }
 
         /// <summary>
         /// 获取数据

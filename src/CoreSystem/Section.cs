@@ -98,9 +98,8 @@ namespace CoreSystem
                             List<int> unlockCondValue = new List<int>();
                             foreach (object iterm in unlockCondValueList)
                             {
-                                // Condition values go through MixControl.SetMix, so
-                                // UnlockCondValue holds mixed values, not plain counts.
-                                unlockCondValue.Add(MixControl.SetMix(iterm.ToString()));
+                                // The saved values are already mixed, so they are taken as stored.
+                                unlockCondValue.Add(System.Convert.ToInt32(iterm));
                             }
                             sectionData.UnlockCondValue = unlockCondValue;
 

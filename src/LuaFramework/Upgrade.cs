@@ -123,7 +123,7 @@ public class Upgrade : IUpgrade
         //获取补丁包
         string patchFile = string.Format("{0}-{1}.zip", prePatchIndex, newPatchIndex);
 
-		string patchUrl = string.Format("{0}/patch/{1}/v_{2}/{3}", "http://203.0.113.10/moc/internal/", VersionHelper.Platform, VersionHelper.AppVersion, patchFile);
+		string patchUrl = string.Format("{0}/patch/{1}/v_{2}/{3}", AppConst.WebUrl + "internal/", VersionHelper.Platform, VersionHelper.AppVersion, patchFile);
 
         WWW www = new WWW(patchUrl);
 		yield return www;

@@ -42,7 +42,7 @@ namespace LuaFramework
             if (Util.NetAvailable)
             {
                 TalkingDataAs.EventLabel("CheckVersion","NetAvailableSucess");
-                string url = string.Format("{0}?version={1}&id={2}&dm={3}", "http://203.0.113.10/moc/version/", VersionHelper.AppVersion, Application.identifier, SystemInfo.deviceModel.ToLower());
+                string url = string.Format("{0}?version={1}&id={2}&dm={3}", AppConst.WebUrl + "version/", VersionHelper.AppVersion, Application.identifier, SystemInfo.deviceModel.ToLower());
 
                 WWW www = new WWW(url);
                 yield return www;
@@ -136,7 +136,7 @@ namespace LuaFramework
                     {
                         yield return m_gameManager.StartCoroutine(Download("StreamingAssets.zxt", 
                             Application.persistentDataPath + "/StreamingAssets.zxt", 
-                            "http://203.0.113.10/moc/stream/StreamingAssets.zip"
+                            AppConst.WebUrl + "stream/StreamingAssets.zip"
                             , ".zip"
                             , ".zxt"
                             , Application.persistentDataPath
@@ -232,7 +232,7 @@ namespace LuaFramework
             m_curVersionFlag = true;
 
             string patchFile = string.Format("{0}-{1}.zip", prePatchIndex, newPatchIndex);
-            string patchUrl = string.Format("{0}/patch/{1}/v_{2}/{3}", "http://203.0.113.10/moc/internal/", VersionHelper.Platform, VersionHelper.AppVersion, patchFile);
+            string patchUrl = string.Format("{0}/patch/{1}/v_{2}/{3}", AppConst.WebUrl + "internal/", VersionHelper.Platform, VersionHelper.AppVersion, patchFile);
             WWW www = new WWW(patchUrl);
             yield return www;
             if (www.error != null)

@@ -2,7 +2,6 @@ using SyleRel.Extensions;
 using SyleRel.Notifications;
 using SyleRel.AspectContainer;
 
-using PRIRORIO.InversionOfControl;
 using CoreSystem;
 
 namespace PRIRORIO.Battle

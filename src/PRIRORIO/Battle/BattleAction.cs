@@ -5,7 +5,6 @@ using UnityEngine;
 using SyleRel.Notifications;
 using SyleRel.AspectContainer;
 
-using PRIRORIO.InversionOfControl;
 using CoreSystem;
 
 namespace PRIRORIO.Battle

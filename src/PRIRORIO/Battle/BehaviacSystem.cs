@@ -1,4 +1,3 @@
-using PRIRORIO.InversionOfControl;
 using UnityEngine;
 
 using SyleRel.Notifications;

@@ -4,7 +4,6 @@ using SyleRel.Extensions;
 using SyleRel.Notifications;
 using SyleRel.AspectContainer;
 
-using PRIRORIO.InversionOfControl;
 
 namespace PRIRORIO.Battle
 {

@@ -3,7 +3,6 @@ using SyleRel.Notifications;
 using SyleRel.AspectContainer;
 
 using PRIRORIO.Battle;
-using PRIRORIO.InversionOfControl;
 
 namespace PRIRORIO.Battle
 {

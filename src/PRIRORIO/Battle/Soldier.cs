@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Plugins.Unitilities;
 using CoreSystem;
 
 namespace PRIRORIO.Battle

@@ -1,0 +1,158 @@
+// Stand-in for the behaviac behaviour-tree runtime. btload reads <Workspace.FilePath>/<name>.xml (a
+// relative FilePath is taken from the project folder, the parent of Application.dataPath, as in
+// the Unity editor); btexec runs one tick of the current tree. The tree format is this stand-in's
+// own plain XML: Selector and Sequence nodes, Condition (a bool method) and Action (a method
+// returning EBTStatus, bool or nothing), each naming a public method of the agent, with its
+// arguments in "args", comma-separated. A Condition with not="true" succeeds when the method
+// returns false.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+
+namespace behaviac
+{
+    public enum EBTStatus
+    {
+        BT_INVALID,
+        BT_SUCCESS,
+        BT_FAILURE,
+        BT_RUNNING,
+    }
+
+    public static class Debug
+    {
+        public static void LogWarning(object message) { UnityEngine.Debug.LogWarning(message); }
+    }
+
+    public class Workspace
+    {
+        public enum EFileFormat
+        {
+            EFF_xml = 1,
+        }
+
+        static Workspace s_instance = new Workspace();
+        public static Workspace Instance { get { return s_instance; } }
+
+        public string FilePath { get; set; }
+        public EFileFormat FileFormat { get; set; }
+        public bool IsExecAgents { get; set; }
+
+        public void DebugUpdate() { }
+
+        internal Dictionary<string, XElement> m_trees = new Dictionary<string, XElement>();
+
+        internal XElement Load(string name)
+        {
+            string folder = FilePath ?? string.Empty;
+            if (!Path.IsPathRooted(folder))
+            {
+                folder = Path.Combine(Path.GetDirectoryName(UnityEngine.Application.dataPath.TrimEnd('/')), folder);
+            }
+            string file = Path.Combine(folder, name + ".xml");
+            XElement tree;
+            if (!m_trees.TryGetValue(file, out tree) && File.Exists(file))
+            {
+                tree = XElement.Load(file);
+                m_trees[file] = tree;
+            }
+            return tree;
+        }
+    }
+
+    public class Agent : UnityEngine.MonoBehaviour
+    {
+        Dictionary<string, XElement> m_loaded = new Dictionary<string, XElement>();
+        XElement m_current;
+
+        public bool btload(string relativePath)
+        {
+            XElement tree = Workspace.Instance.Load(relativePath);
+            if (tree == null)
+            {
+                return false;
+            }
+            m_loaded[relativePath] = tree;
+            return true;
+        }
+
+        public void btsetcurrent(string relativePath) { m_current = m_loaded[relativePath]; }
+
+        public EBTStatus btexec()
+        {
+            if (m_current == null)
+            {
+                return EBTStatus.BT_INVALID;
+            }
+            return Tick(m_current.Elements().First());
+        }
+
+        EBTStatus Tick(XElement node)
+        {
+            switch (node.Name.LocalName)
+            {
+                case "Selector":
+                    foreach (XElement child in node.Elements())
+                    {
+                        EBTStatus s = Tick(child);
+                        if (s != EBTStatus.BT_FAILURE)
+                        {
+                            return s;
+                        }
+                    }
+                    return EBTStatus.BT_FAILURE;
+                case "Sequence":
+                    foreach (XElement child in node.Elements())
+                    {
+                        EBTStatus s = Tick(child);
+                        if (s != EBTStatus.BT_SUCCESS)
+                        {
+                            return s;
+                        }
+                    }
+                    return EBTStatus.BT_SUCCESS;
+                case "Condition":
+                    bool result = (bool)Invoke(node);
+                    bool negate = (string)node.Attribute("not") == "true";
+                    return result != negate ? EBTStatus.BT_SUCCESS : EBTStatus.BT_FAILURE;
+                case "Action":
+                    object ret = Invoke(node);
+                    if (ret is EBTStatus)
+                    {
+                        return (EBTStatus)ret;
+                    }
+                    if (ret is bool)
+                    {
+                        return (bool)ret ? EBTStatus.BT_SUCCESS : EBTStatus.BT_FAILURE;
+                    }
+                    return EBTStatus.BT_SUCCESS;
+                default:
+                    throw new InvalidDataException("Unknown behaviour tree node " + node.Name.LocalName);
+            }
+        }
+
+        object Invoke(XElement node)
+        {
+            string name = (string)node.Attribute("method");
+            string args = (string)node.Attribute("args");
+            string[] parts = string.IsNullOrEmpty(args) ? new string[0] : args.Split(',');
+            MethodInfo method = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parts.Length);
+            if (method == null)
+            {
+                throw new MissingMethodException(GetType().Name, name);
+            }
+            ParameterInfo[] ps = method.GetParameters();
+            object[] values = new object[parts.Length];
+            for (int i = 0; i < parts.Length; i++)
+            {
+                values[i] = Convert.ChangeType(parts[i].Trim(), ps[i].ParameterType, CultureInfo.InvariantCulture);
+            }
+            return method.Invoke(this, values);
+        }
+    }
+}
