@@ -4,7 +4,9 @@
 // own plain XML: Selector and Sequence nodes, Condition (a bool method) and Action (a method
 // returning EBTStatus, bool or nothing), each naming a public method of the agent, with its
 // arguments in "args", comma-separated. A Condition with not="true" succeeds when the method
-// returns false.
+// returns false. A Selector tries its children from the first on every tick, so a higher branch
+// takes over from a running one. A Sequence with a running child goes on from that child on the
+// next tick: the Actions before it are not run again, but its Conditions are checked again.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -91,29 +93,60 @@ namespace behaviac
             return Tick(m_current.Elements().First());
         }
 
+        Dictionary<XElement, int> m_running = new Dictionary<XElement, int>();
+
         EBTStatus Tick(XElement node)
         {
+            List<XElement> children = node.Elements().ToList();
+            int running;
             switch (node.Name.LocalName)
             {
                 case "Selector":
-                    foreach (XElement child in node.Elements())
+                    m_running.TryGetValue(node, out running);
+                    for (int i = 0; i < children.Count; i++)
                     {
-                        EBTStatus s = Tick(child);
-                        if (s != EBTStatus.BT_FAILURE)
+                        EBTStatus s = Tick(children[i]);
+                        if (s == EBTStatus.BT_FAILURE)
                         {
-                            return s;
+                            continue;
                         }
+                        if (m_running.ContainsKey(node) && running != i)
+                        {
+                            Reset(children[running]);
+                        }
+                        if (s == EBTStatus.BT_RUNNING)
+                        {
+                            m_running[node] = i;
+                        }
+                        else
+                        {
+                            m_running.Remove(node);
+                        }
+                        return s;
                     }
+                    Reset(node);
                     return EBTStatus.BT_FAILURE;
                 case "Sequence":
-                    foreach (XElement child in node.Elements())
+                    m_running.TryGetValue(node, out running);
+                    for (int i = 0; i < children.Count; i++)
                     {
-                        EBTStatus s = Tick(child);
+                        if (i < running && children[i].Name.LocalName != "Condition")
+                        {
+                            continue;
+                        }
+                        EBTStatus s = Tick(children[i]);
+                        if (s == EBTStatus.BT_RUNNING)
+                        {
+                            m_running[node] = i;
+                            return s;
+                        }
                         if (s != EBTStatus.BT_SUCCESS)
                         {
+                            Reset(node);
                             return s;
                         }
                     }
+                    Reset(node);
                     return EBTStatus.BT_SUCCESS;
                 case "Condition":
                     bool result = (bool)Invoke(node);
@@ -132,6 +165,15 @@ namespace behaviac
                     return EBTStatus.BT_SUCCESS;
                 default:
                     throw new InvalidDataException("Unknown behaviour tree node " + node.Name.LocalName);
+            }
+        }
+
+        void Reset(XElement node)
+        {
+            m_running.Remove(node);
+            foreach (XElement child in node.Elements())
+            {
+                Reset(child);
             }
         }
 

@@ -225,8 +225,8 @@ namespace CoreSystem
                             List<int> unlockCondValue = new List<int>();
                             foreach (object iterm in unlockCondValueList)
                             {
-                                // This uses the same mixing as the save path, so UnlockCondValue
-                                // is stored the same way whichever source it came from.
+                                // The bundled values are plain, so they are mixed here and stored
+                                // in the same form as a save holds them.
                                 unlockCondValue.Add(MixControl.SetMix(iterm.ToString()));
                             }
                             sectionData.UnlockCondValue = unlockCondValue;
