@@ -44,9 +44,23 @@ namespace UnityEngine
             Input.mousePosition = screenPosition;
         }
 
-        /// <summary>Clears the scene, the clock and all pending work.</summary>
+        /// <summary>Destroys the scene's objects (their OnDestroy runs), then clears the clock and all pending work.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in s_objects.ToArray())
+            {
+                if (!go.m_destroyed && go.transform.parent == null)
+                {
+                    try
+                    {
+                        DestroyNow(go);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogWarning("OnDestroy failed during reset: " + e.Message);
+                    }
+                }
+            }
             s_objects.Clear();
             s_invokes.Clear();
             s_pendingDestroy.Clear();
