@@ -35,6 +35,12 @@ namespace UnityEngine
         internal static string s_persistentDataPath;
         internal static RuntimePlatform s_platform = RuntimePlatform.LinuxPlayer;
 
+        static Application()
+        {
+            // Unity's Mono runtime carries the legacy code pages, which DotNetZip reads zip entry names with.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+        }
+
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
 
