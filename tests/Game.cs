@@ -56,13 +56,13 @@ namespace Prirorio.Tests
             FileControl.Init();
         }
 
-        /// <summary>A battle on map 0 at difficulty 1, built as the example builds it, after its first frame.</summary>
+        /// <summary>A battle on map 0 at difficulty 1, built as the example builds it, once its units have started.</summary>
         public static GameObject Battle()
         {
             LoadData();
             PrirorioDic.player.Difficulty = 1;
             GameObject battle = BattleScene.Build();
-            Host.Frame();
+            Host.Frames(3);
             return battle;
         }
 

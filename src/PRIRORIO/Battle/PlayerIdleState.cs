@@ -8,9 +8,10 @@ namespace PRIRORIO.Battle
     /// <summary>
     /// The player's orders while no other state runs: a ground click sends the current hero to the
     /// point, or gives it the aim point while it aims a skill; a click on another unit, while not
-    /// aiming, orders the current hero to attack it.
+    /// aiming, orders the current hero to attack it. It stops listening when it exits or the
+    /// battle is torn down.
     /// </summary>
-    public class PlayerIdleState : BaseState
+    public class PlayerIdleState : BaseState, IDestroy
     {
         public override void Enter()
         {
@@ -22,6 +23,11 @@ namespace PRIRORIO.Battle
         {
             this.RemoveObserver(OnTerrainClick, MsgDefine.TERRAIN_CLICK);
             this.RemoveObserver(OnUnitClick, MsgDefine.ON_UNIT_CLICK);
+        }
+
+        public void Destroy()
+        {
+            Exit();
         }
 
         void OnTerrainClick(object sender, object args)
