@@ -82,10 +82,11 @@ namespace Prirorio.Tests
             Game.ClickGround(new Vector3(2, 0, -6));
             Host.Seconds(0.5f);
             Assert.True(ForLuaHelper.PauseGameLogic(true));
-            Vector3[] before = BattleManager.Instance.GetAllUnitView().Select(v => v.transform.position).ToArray();
+            List<UnitView> units = BattleManager.Instance.GetAllUnitView().ToList();
+            Vector3[] before = units.Select(v => v.transform.position).ToArray();
 
             Host.Seconds(2);
-            Assert.Equal(before, BattleManager.Instance.GetAllUnitView().Select(v => v.transform.position).ToArray());
+            Assert.Equal(before, units.Select(v => v.transform.position).ToArray());
 
             ForLuaHelper.PauseGameLogic(false);
             Host.Seconds(1);
