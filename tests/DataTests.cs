@@ -62,10 +62,7 @@ namespace Prirorio.Tests
             Assert.Null(Json.Deserialize(saved));
             Assert.DoesNotContain("hero1", saved);
 
-            PrirorioDic.dic.Clear();
-            PrirorioDic.statisticsDic.Clear();
-            PrirorioDic.invariant.Clear();
-            Player.player = null;
+            Game.ClearTables();
             FileControl.Init();
 
             Assert.Equal(factor, FileControl.RandomFactor);
@@ -83,9 +80,7 @@ namespace Prirorio.Tests
             PrirorioDic.SaveEncryptFile();
             for (int i = 0; i < 2; i++)
             {
-                PrirorioDic.dic.Clear();
-                PrirorioDic.statisticsDic.Clear();
-                PrirorioDic.invariant.Clear();
+                Game.ClearTables();
                 FileControl.Init();
                 PrirorioDic.SaveEncryptFile();
             }

@@ -38,16 +38,22 @@ namespace Prirorio.Tests
             {
                 if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
             }
+            ClearTables();
+            AppConst.UpdateMode = false;
+            Host.SetPlatform(RuntimePlatform.LinuxPlayer);
+            ForLuaHelper.AddLuaFuncForC(new LuaFunction(a => Lua.Add(new KeyValuePair<string, object>((string)a[0], a[1]))), "SendMsgToLua");
+            Lua.Clear();
+        }
+
+        /// <summary>Empties the tables that loading the game data fills, as before a first start.</summary>
+        public static void ClearTables()
+        {
             PrirorioDic.dic.Clear();
             PrirorioDic.statisticsDic.Clear();
             PrirorioDic.invariant.Clear();
             Player.player = null;
             ((List<string>)typeof(AtEquip).GetField("allTag", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             VersionHelper.Reset();
-            AppConst.UpdateMode = false;
-            Host.SetPlatform(RuntimePlatform.LinuxPlayer);
-            ForLuaHelper.AddLuaFuncForC(new LuaFunction(a => Lua.Add(new KeyValuePair<string, object>((string)a[0], a[1]))), "SendMsgToLua");
-            Lua.Clear();
         }
 
         public static void LoadData()

@@ -20,12 +20,7 @@ namespace Prirorio.Tests
         /// <summary>Starts the game as a device does and runs until the game data is loaded.</summary>
         static GameManager Start()
         {
-            PrirorioDic.dic.Clear();
-            PrirorioDic.statisticsDic.Clear();
-            PrirorioDic.invariant.Clear();
-            ((List<string>)typeof(AtEquip).GetField("allTag", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            Player.player = null;
-            VersionHelper.Reset();
+            Game.ClearTables();
             GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
             Assert.True(Game.RunUntil(() =>
             {
