@@ -26,8 +26,6 @@ namespace LuaInterface
 
     public class LuaTable
     {
-        public bool IsAlive { get; private set; } = true;
-
-        public void Dispose() { IsAlive = false; }
+        public void Dispose() { }
     }
 }

@@ -188,7 +188,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             m_task = Task.Run(async () =>
             {
                 try
@@ -211,7 +210,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return m_task.IsCompleted; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }

@@ -211,8 +211,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { m_parameters[name] = value; }
         public void SetFloat(string name, float value) { m_parameters[name] = value; }
-        public bool GetBool(string name) { object v; return m_parameters.TryGetValue(name, out v) && (bool)v; }
-        public float GetFloat(string name) { object v; return m_parameters.TryGetValue(name, out v) ? (float)v : 0f; }
 
         /// <summary>A trigger mapped to an animation event calls that method on the object's behaviours next frame.</summary>
         public void SetTrigger(string name)
@@ -244,11 +242,10 @@ namespace UnityEngine
         public float pitch = 1f;
         public AudioClip clip;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { }
         public void PlayOneShot(AudioClip clip) { }
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
@@ -289,7 +286,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Component
     {
-        public bool enabled = true;
         public Material material = new Material();
     }
 

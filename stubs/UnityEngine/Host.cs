@@ -407,7 +407,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1f;
 
         internal static void Advance(float unscaled)
@@ -415,14 +414,12 @@ namespace UnityEngine
             deltaTime = unscaled * timeScale;
             time += deltaTime;
             realtimeSinceStartup += unscaled;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             time = 0;
             deltaTime = 0;
-            frameCount = 0;
             timeScale = 1f;
         }
     }

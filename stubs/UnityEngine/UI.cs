@@ -51,7 +51,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public RaycastResult pointerCurrentRaycast;
-        public Vector2 position;
     }
 }
 
