@@ -186,5 +186,44 @@ namespace Prirorio.Tests
 
             Assert.Equal(new object[] { guard.Unit }, targets);
         }
+
+        [Fact]
+        public void APatrolLoopsOrTurnsBackAtTheEndsOfItsRoute()
+        {
+            Game.Reset();
+            UnityEngine.AI.NavMeshAgent agent = new GameObject("walker").AddComponent<UnityEngine.AI.NavMeshAgent>();
+            Vector3[] points = { new Vector3(0, 0, 0), new Vector3(5, 0, 0), new Vector3(10, 0, 0) };
+            foreach (bool loop in new[] { true, false })
+            {
+                Patrol patrol = new Patrol { patrolPoints = points, isLoop = loop };
+                agent.Warp(points[0]);
+                List<Vector3> route = new List<Vector3>();
+                for (int i = 0; i < 4; i++)
+                {
+                    Vector3 next;
+                    patrol.UpdateDestination(agent, out next);
+                    route.Add(next);
+                    agent.Warp(next);
+                }
+                Assert.Equal(loop ? new[] { points[1], points[2], points[0], points[1] } : new[] { points[1], points[2], points[1], points[0] }, route);
+            }
+        }
+
+        [Fact]
+        public void TeamsSeeTheirEnemiesButNotTheItemTeamAsEnemies()
+        {
+            Hero hero = new Hero { teamID = 0 };
+            Soldier soldier = new Soldier(1) { teamID = 1 };
+            Soldier item = new Soldier(2) { teamID = (int)UnitTeamIDs.道具组 };
+
+            Assert.True(hero.CheckAlliance(soldier, Alliance.Enemy));
+            Assert.False(hero.CheckAlliance(item, Alliance.Enemy));
+            Assert.True(hero.CheckAlliance(item, Alliance.Neutrality));
+            Assert.False(hero.CheckAlliance(soldier, Alliance.Ally));
+            Assert.Equal(10, UnitHelper.GetTeamLayer(0).ToInt());
+            Assert.Equal((int)(Layers.Obstacle | Layers.Team2), soldier.GetAllianceLayer(Alliance.Ally));
+            Assert.Equal((int)(Layers.Obstacle | Layers.Team2), hero.GetAllianceLayer(Alliance.Enemy));
+            Assert.True(Layers.Unit.Contains(1 << 12));
+        }
     }
 }
