@@ -173,6 +173,10 @@ namespace Prirorio.Tests
             Game.Hero(0).GetComponent<UnitAgent>().enabled = false;
 
             Assert.True(Game.RunUntil(() => alertor.rotateLightObj.activeSelf, 4));
+            Transform head = BattleManager.Instance.GetAllUnitView().OfType<MachineView>().First(v => ((Soldier)v.Unit).alertorNames.Count > 0).transform.GetChild(0);
+            Host.Seconds(1);
+            Vector3 toHero = Game.Hero(0).transform.position - head.position;
+            Assert.Equal(0f, Vector3.Distance(head.forward, (toHero / toHero.magnitude)), 1);
             Assert.True(Game.RunUntil(() => guard.GetComponent<UnitHearExer>().HasNoise, 3));
             Assert.Equal(new Vector3(-4, 0, 10), guard.GetComponent<UnitHearExer>().NoisyPos);
             Assert.True(Game.RunUntil(() => alertor.pointLight.intensity > 0.5f, 1));
