@@ -133,15 +133,10 @@ namespace UnityEngine
             DG.Tweening.DOTween.Advance();
             foreach (GameObject go in s_objects.ToArray())
             {
-                if (!go.m_destroyed && go.activeInHierarchy)
+                AI.NavMeshAgent agent = go.m_destroyed ? null : go.GetComponent<AI.NavMeshAgent>();
+                if (agent != null && agent.enabled && go.activeInHierarchy)
                 {
-                    foreach (AI.NavMeshAgent agent in go.GetComponentsInChildren<AI.NavMeshAgent>())
-                    {
-                        if (agent.gameObject == go && agent.enabled)
-                        {
-                            agent.Step(Time.deltaTime);
-                        }
-                    }
+                    agent.Step(Time.deltaTime);
                 }
             }
             Physics.DispatchContacts();
