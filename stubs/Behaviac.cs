@@ -82,7 +82,11 @@ namespace behaviac
             return true;
         }
 
-        public void btsetcurrent(string relativePath) { m_current = m_loaded[relativePath]; }
+        public void btsetcurrent(string relativePath)
+        {
+            m_current = m_loaded[relativePath];
+            m_running.Clear();
+        }
 
         public EBTStatus btexec()
         {
