@@ -61,9 +61,10 @@ namespace UnityEngine
         internal static HashSet<Tuple<Collider, Collider>> s_triggerPairs = new HashSet<Tuple<Collider, Collider>>();
         internal static HashSet<Tuple<Collider, Collider>> s_collisionPairs = new HashSet<Tuple<Collider, Collider>>();
 
+        /// <summary>Read only: a raycast changes nothing, so the scene is walked without a copy.</summary>
         static IEnumerable<T> Live<T>() where T : Collider
         {
-            foreach (GameObject go in Host.s_objects.ToArray())
+            foreach (GameObject go in Host.s_objects)
             {
                 if (go.m_destroyed || !go.activeInHierarchy)
                 {

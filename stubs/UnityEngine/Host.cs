@@ -184,6 +184,12 @@ namespace UnityEngine
             return list;
         }
 
+        internal static void Register(GameObject go)
+        {
+            go.m_inScene = true;
+            s_objects.Add(go);
+        }
+
         internal static void ScheduleDestroy(Object obj, float due)
         {
             s_pendingDestroy.Add(new KeyValuePair<Object, float>(obj, due));
@@ -234,11 +240,12 @@ namespace UnityEngine
             c.m_destroyed = true;
         }
 
+        /// <summary>Wakes the active objects of a tree that is in the scene; a prefab template stays asleep.</summary>
         internal static void AwakeTree(GameObject go)
         {
-            if (!s_objects.Contains(go))
+            if (!go.m_inScene)
             {
-                s_objects.Add(go);
+                return;
             }
             foreach (Component c in go.m_components.ToArray())
             {
@@ -321,14 +328,12 @@ namespace UnityEngine
 
     public sealed class Coroutine
     {
-        internal MonoBehaviour m_owner;
         internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal bool m_done;
         object m_wait;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        internal Coroutine(IEnumerator routine)
         {
-            m_owner = owner;
             m_stack.Push(routine);
         }
 

@@ -104,6 +104,7 @@ namespace UnityEngine
     {
         internal List<Component> m_components = new List<Component>();
         internal Prefab.Node m_template;
+        internal bool m_inScene;
         bool m_active = true;
 
         public string tag = "Untagged";
@@ -121,7 +122,7 @@ namespace UnityEngine
             m_components.Add(t);
             if (inScene)
             {
-                Host.s_objects.Add(this);
+                Host.Register(this);
             }
         }
 
@@ -185,7 +186,7 @@ namespace UnityEngine
                 return t;
             }
             m_components.Add(c);
-            if (Host.s_objects.Contains(this) && activeInHierarchy)
+            if (m_inScene && activeInHierarchy)
             {
                 Host.AwakeComponent(c);
             }
@@ -283,7 +284,7 @@ namespace UnityEngine
         /// <summary>Runs the routine at once up to its first yield, then resumes it with the frames.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Coroutine co = new Coroutine(this, routine);
+            Coroutine co = new Coroutine(routine);
             m_coroutines.Add(co);
             co.Step();
             return co;
