@@ -269,7 +269,7 @@ using Hero = PRIRORIO.Battle.Hero;
     /// </summary>
     public void ReleaseSkillWithoutTar(object sender, object msg)
     {
-        if (SkillTarAlliance.None == skillTarType)
+        if (SkillTarAlliance.None == skillTarType || SkillTarAlliance.Enemy == skillTarType)
         {
             return;
         }
@@ -289,6 +289,7 @@ using Hero = PRIRORIO.Battle.Hero;
     {
         Unit.IsUsingSkill = false;
         skillTarType = SkillTarAlliance.None;
+        isMoveCloseTargetForUseSkill = false;
         meshSectorTrans.gameObject.SetActive(false);
     }
     /// <summary>

@@ -116,8 +116,11 @@ namespace Prirorio.Tests
             List<DamageAction> damages = Damages();
 
             Game.ClickUnit(guard);
+            Assert.True(Game.RunUntil(() => damages.Count > 0, 10));
+            Vector3 held = hero.transform.position;
             Assert.True(Game.RunUntil(() => guard.Unit.IsDead, 20));
-            Assert.InRange(hero.transform.position.z, 4f, 11f);
+            Assert.InRange(held.z, 4f, 11f);
+            Assert.Equal(held, hero.transform.position);
             Assert.Equal(3, damages.Count(d => d.source == hero.Unit && d.target == guard.Unit));
             Host.Frames(2);
             Assert.Equal(hero.Unit.BulletMaximum, hero.Unit.LeftBullet);

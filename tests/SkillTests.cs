@@ -90,6 +90,9 @@ namespace Prirorio.Tests
             MonsterView[] monsters = Targets(new Vector3(2, 0, 6), new Vector3(20, 0, 20));
             int hp = monsters[0].Unit.CurHp;
             UseSkill("skill1");
+            Game.ClickGround(new Vector3(2, 0, 3));
+            Host.Seconds(1);
+            Assert.Empty(Game.Sent("ReleasedSkill"));
             Game.ClickUnit(monsters[0]);
 
             Assert.True(Game.RunUntil(() => monsters[0].Unit.CurHp < hp, 3));
@@ -128,12 +131,13 @@ namespace Prirorio.Tests
             Assert.Equal(new object[] { "skill3" }, Game.Sent("ReleasedSkill"));
 
             UseSkill("skill7");
+            Game.ClickGround(new Vector3(2, 0, 20));
+            Host.Seconds(0.5f);
             ForLuaHelper.SendMessageToC(MsgDefine.CANCEL_RELEASE_SKILL, null);
             Assert.False(hero.Unit.IsUsingSkill);
-            Game.ClickGround(new Vector3(2, 0, 8));
-            Host.Seconds(2);
+            Host.Seconds(6);
             Assert.Equal(new object[] { "skill3" }, Game.Sent("ReleasedSkill"));
-            Assert.InRange((hero.transform.position - new Vector3(2, 0, 8)).magnitude, 0, 0.35f);
+            Assert.InRange((hero.transform.position - new Vector3(2, 0, 20)).magnitude, 0, 0.35f);
         }
 
         [Fact]
