@@ -92,6 +92,41 @@ namespace Prirorio.Tests
             Assert.Equal(new object[] { 50, 100, "Extracting ..." }, progress.Where(p => !(p is string) || (string)p == "Extracting ...").Take(3).ToArray());
         }
 
+        [Fact]
+        public void AnAndroidStartReadsThePackOnceAndSkipsAnEntryOutsideTheFolder()
+        {
+            Game.Reset();
+            string assets = Path.Combine(Game.Persistent, "android");
+            string resources = Path.Combine(assets, "Resources");
+            string zip = Path.Combine(assets, "StreamingAssets", "StreamingAssets.zip");
+            Directory.CreateDirectory(Path.GetDirectoryName(zip));
+            Directory.CreateSymbolicLink(resources, Path.Combine(Application.dataPath, "Resources"));
+            File.Copy(Pack, zip);
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Update))
+            {
+                using (StreamWriter w = new StreamWriter(archive.CreateEntry("../outside.txt").Open())) w.Write("b");
+            }
+            List<object> progress = new List<object>();
+            LuaMessageHelper.RegisterMessage("UpdateExtract", new LuaTable(), new LuaFunction(a => progress.Add(((Message)a[1]).Body)));
+            string dataPath = Application.dataPath;
+            Host.SetPaths(assets, Game.Persistent);
+            Host.SetPlatform(RuntimePlatform.Android);
+            try
+            {
+                Start();
+            }
+            finally
+            {
+                Host.SetPaths(dataPath, Game.Persistent);
+                Directory.Delete(resources);
+                LuaMessageHelper.UnregisterMessage("UpdateExtract");
+            }
+            Assert.Equal("1.0.0", VersionHelper.ResVersion);
+            Assert.False(File.Exists(Path.Combine(Game.Persistent, "outside.txt")));
+            Assert.Equal(3, progress.Count(p => p is int));
+            Assert.Contains("Extracting ...", progress);
+        }
+
         static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -145,6 +180,19 @@ namespace Prirorio.Tests
             Assert.Equal(pack, File.ReadAllBytes(Application.persistentDataPath + "/StreamingAssets.zip"));
             Assert.True(File.Exists(Util.DataPath + "files.txt"));
             Assert.False(File.Exists(Application.persistentDataPath + "/version.bin"));
+        }
+
+        [Fact]
+        public void UpdateModeLoadsADownloadThatIsAlreadyComplete()
+        {
+            Game.Reset();
+            File.Copy(Pack, Application.persistentDataPath + "/StreamingAssets.zxt");
+            using (Serve("1.0.0"))
+            {
+                Start();
+            }
+            Assert.Equal(File.ReadAllBytes(Pack), File.ReadAllBytes(Application.persistentDataPath + "/StreamingAssets.zip"));
+            Assert.True(File.Exists(Util.DataPath + "files.txt"));
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace LuaFramework
 				yield return www;
 				yield return m_manager.StartCoroutine (UnzipWithPath (resPath + "StreamingAssets.zip", dataPath, www.bytes));
 			}
-			if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
+			else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
 				yield return m_manager.StartCoroutine (UnzipWithPath (resPath + "StreamingAssets.zip", dataPath, null));
 				File.Delete(dataPath + "StreamingAssets.zip");
 			} 

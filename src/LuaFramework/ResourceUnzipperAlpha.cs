@@ -37,7 +37,7 @@ namespace LuaFramework
 				//解压包
 				yield return m_manager.StartCoroutine (UnzipWithPath (resPath + "StreamingAssets.zip", dataPath, null));
 			}
-			if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
+			else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
                 yield return m_manager.StartCoroutine(UnzipWithPath(resPath + "StreamingAssets.zip", dataPath, null));
 				File.Delete(dataPath + "StreamingAssets.zip");
 			} 

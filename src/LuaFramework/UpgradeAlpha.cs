@@ -422,8 +422,8 @@ namespace LuaFramework
                     }
 
                     ns.Close();
-                    fs.Close();
                 }
+                fs.Close();
 
                 string changeName = name.Substring(0, name.LastIndexOf("."));
                 //更改后置名。

@@ -1,7 +1,7 @@
 // Stand-in for Unity's runtime services: Application, Screen, SystemInfo, Input, KeyCode,
 // RuntimePlatform, Debug (writes to the console and to Application.logMessageReceived), Gizmos
-// (does nothing), Resources (reads Assets/Resources), TextAsset, WWW (a real HTTP GET) and the
-// Tooltip and RequireComponent attributes.
+// (does nothing), Resources (reads Assets/Resources), TextAsset, WWW (a real HTTP GET, or a local
+// file by its path or a file:// URL) and the Tooltip and RequireComponent attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -192,6 +192,11 @@ namespace UnityEngine
             {
                 try
                 {
+                    if (url.StartsWith("file://") || !url.Contains("://"))
+                    {
+                        bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+                        return;
+                    }
                     using (HttpClient client = new HttpClient())
                     {
                         HttpResponseMessage response = await client.GetAsync(url);
