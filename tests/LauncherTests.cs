@@ -196,6 +196,37 @@ namespace Prirorio.Tests
         }
 
         [Fact]
+        public void UpdateModeStartsAPartialDownloadAgainWhenTheServerSendsItWhole()
+        {
+            Game.Reset();
+            byte[] pack = File.ReadAllBytes(Pack);
+            File.WriteAllBytes(Application.persistentDataPath + "/StreamingAssets.zxt", pack.Take(pack.Length / 2).ToArray());
+            using (UpdateServer server = Serve("1.0.0"))
+            {
+                server.IgnoresRange = true;
+                Start();
+            }
+            Assert.Equal(pack, File.ReadAllBytes(Application.persistentDataPath + "/StreamingAssets.zip"));
+        }
+
+        [Fact]
+        public void UpdateModeRetriesADownloadThatFails()
+        {
+            byte[] pack = File.ReadAllBytes(Pack);
+            foreach (long cut in new long[] { -1, 0, pack.Length / 2 })
+            {
+                Game.Reset();
+                using (UpdateServer server = Serve("1.0.0"))
+                {
+                    server.Refuses = cut < 0;
+                    server.CutAt = cut;
+                    Start();
+                }
+                Assert.Equal(pack, File.ReadAllBytes(Application.persistentDataPath + "/StreamingAssets.zip"));
+            }
+        }
+
+        [Fact]
         public void SendMsgToLuaLogsAnErrorWhenLuaRegisteredNothing()
         {
             Game.Reset();

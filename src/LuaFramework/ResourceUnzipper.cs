@@ -53,6 +53,7 @@ namespace LuaFramework
 			} else {
 				ZipFile z = new ZipFile (path);
 				count = z.Count;
+				z.Dispose ();
 			}
 
 			string dirPath = dstPath.Substring (0, dstPath.LastIndexOf ('/'));
@@ -129,8 +130,8 @@ namespace LuaFramework
 					}
 				}
 
-			} catch (Exception ex) {
-				throw new Exception ();
+			} catch (Exception) {
+				throw;
 			}
 		}
 

@@ -67,6 +67,7 @@ namespace LuaFramework
 			else {
 				ZipFile z = new ZipFile (path);
 				count = z.Count;
+				z.Dispose ();
 			}
 
 			string dirPath = dstPath.Substring (0, dstPath.LastIndexOf ('/'));
@@ -150,8 +151,8 @@ namespace LuaFramework
 					}
 				}
 
-			} catch (Exception ex) {
-				throw new Exception ();
+			} catch (Exception) {
+				throw;
 			}
 		}
 

@@ -103,7 +103,7 @@ public class Upgrade : IUpgrade
 			}
 		}
 
-		File.Create(Util.DataPath + ZIP_FLAG_NAME);
+		File.Create(Util.DataPath + ZIP_FLAG_NAME).Close();
 
 		yield return new WaitForSeconds(0.1f);
 

@@ -212,7 +212,7 @@ namespace LuaFramework
                     File.Delete(files[i]);
                 }
             }
-            File.Create(Util.DataPath + ZIP_FLAG_NAME);
+            File.Create(Util.DataPath + ZIP_FLAG_NAME).Close();
             yield return new WaitForSeconds(0.1f);
 
             StartCoroutine(OnUpgradeResource());
@@ -380,15 +380,30 @@ namespace LuaFramework
                     }
 
                     double readSize = lStartPos;
-                    HttpWebResponse hts = (HttpWebResponse)request.GetResponse();
+                    HttpWebResponse hts = null;
+                    try
+                    {
+                        hts = (HttpWebResponse)request.GetResponse();
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.LogError("Download error:" + ex.ToString());
+                        fs.Close();
+                        yield break;
+                    }
 
 
                     if (hts.StatusCode == HttpStatusCode.OK)
                     {
+                        //服务器返回整个文件时从头写起。
+                        fs.SetLength(0);
+                        readSize = 0;
                         if (totalLen != hts.ContentLength)
                         {
                             Debug.LogError("Download ContentLength " + totalLen + " != " + hts.ContentLength);
-                            yield return false;
+                            hts.Close();
+                            fs.Close();
+                            yield break;
                         }
                     }
                     else
@@ -401,7 +416,14 @@ namespace LuaFramework
                     byte[] nbytes = new byte[8192];
                     int nReadSize = 0;
 
-                    nReadSize = ns.Read(nbytes, 0, 8192);
+                    try
+                    {
+                        nReadSize = ns.Read(nbytes, 0, 8192);
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.LogError("Download error:" + ex.ToString());
+                    }
 
                     while (nReadSize > 0)
                     {
@@ -417,6 +439,7 @@ namespace LuaFramework
                         catch (Exception ex)
                         {
                             Debug.LogError("Download error:" + ex.ToString());
+                            nReadSize = 0;
                         }
                         yield return false;
                     }

@@ -12,6 +12,15 @@ public sealed class UpdateServer : IDisposable
     readonly HttpListener m_listener = new HttpListener();
     readonly string m_folder;
 
+    /// <summary>Set by a test: a Range is ignored and the whole file sent with 200, as some servers do.</summary>
+    public bool IgnoresRange;
+
+    /// <summary>Set by a test: the next file download drops its connection after this many bytes of its body.</summary>
+    public long CutAt = -1;
+
+    /// <summary>Set by a test: the next file download is answered with 503.</summary>
+    public bool Refuses;
+
     public UpdateServer(string folder, int port)
     {
         m_folder = folder;
@@ -69,10 +78,16 @@ public sealed class UpdateServer : IDisposable
             response.StatusCode = 404;
             return;
         }
+        if (Refuses && context.Request.HttpMethod == "GET" && file != "version.txt")
+        {
+            Refuses = false;
+            response.StatusCode = 503;
+            return;
+        }
         byte[] bytes = File.ReadAllBytes(full);
         long start = 0;
         string range = context.Request.Headers["Range"];
-        if (range != null && range.StartsWith("bytes="))
+        if (range != null && range.StartsWith("bytes=") && !IgnoresRange)
         {
             start = Math.Min(long.Parse(range.Substring(6).Split('-')[0]), bytes.Length);
             response.StatusCode = 206;
@@ -81,7 +96,13 @@ public sealed class UpdateServer : IDisposable
         response.ContentLength64 = bytes.Length - start;
         if (context.Request.HttpMethod != "HEAD")
         {
-            response.OutputStream.Write(bytes, (int)start, (int)(bytes.Length - start));
+            long length = CutAt >= 0 && file != "version.txt" ? CutAt : bytes.Length - start;
+            response.OutputStream.Write(bytes, (int)start, (int)length);
+            if (length < bytes.Length - start)
+            {
+                CutAt = -1;
+                response.Abort();
+            }
         }
     }
 
