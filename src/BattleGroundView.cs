@@ -43,6 +43,8 @@ public class BattleGroundView : MonoBehaviour
     {
         if (isPause)
         {
+            // Looks again in a second, so the music goes on once the pause ends.
+            Invoke("PlayBgMusic", 1);
             return;
         }
         // Random.Range with ints excludes the upper bound, so index is 1 or 2.

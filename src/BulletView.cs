@@ -32,7 +32,7 @@ using Buffs;
             UnitView hitTarget = other.GetComponent<UnitView>();
             // A hit counts for any unit on the target's layer, not only the target, and damage
             // uses the attacker's AttackPoints.
-            if (m_target.gameObject.layer == hitTarget.gameObject.layer) {
+            if (hitTarget != null && m_target.gameObject.layer == hitTarget.gameObject.layer) {
             m_isArrive = true;
         Destroy(gameObject);
             ICombatable weapon = _attacker.Unit as ICombatable;

@@ -56,7 +56,7 @@ public class Dagger : MonoBehaviour
         UnitView target = other.GetComponent<UnitView>();
         // A hit counts when the collider's UnitView shares the target's layer. The attacker's Unit
         // must implement ICombatable, since its AttackPoints are used.
-        if(_target.gameObject.layer == target.gameObject.layer)
+        if(target != null && _target.gameObject.layer == target.gameObject.layer)
         {
             m_isArrive = true;
             var canCombat = _attacker.Unit as ICombatable;

@@ -88,7 +88,7 @@ class Flamethrower : UnitView
 	private void OnDie()
 	{
 		_unit.IsDead = true;
-		StopCoroutine(Refresh());
+		StopAllCoroutines();
 		eftFlameObj.SetActive(false);
 		audioSource.Stop();
 		target = null;
@@ -98,7 +98,7 @@ class Flamethrower : UnitView
 
     protected override void OnDestroy()
     {
-		StopCoroutine(Refresh());
+		StopAllCoroutines();
         this.RemoveObserver(OnLand, "OnParabolaFlyEnd", this.gameObject);
     }
 
@@ -201,7 +201,7 @@ class Flamethrower : UnitView
 				BattleGroundView.soundMgr.Play3DSound("Sounds/s_flamer_spray", audioSource);
 
 				var pos = target.transform.position;
-				headTrans.LookAt(new Vector3(pos.x, base.transform.position.y,pos.z));
+				headTrans.LookAt(new Vector3(pos.x, headTrans.position.y,pos.z));
 				BattleGroundView.soundMgr.Play3DSoundOneShot("Sounds/s_flamer_trigger", audioSource);
 				return target;
 			}

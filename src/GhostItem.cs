@@ -34,7 +34,7 @@ public class GhostItem : MonoBehaviour
                 // duration it is 0.75.
                 float val = leftTime / duration;
                 Color rimColor = meshRenderer.material.GetColor("_RimColor");
-                rimColor.a *= val;
+                rimColor.a = val;
                 meshRenderer.material.SetColor("_RimColor", rimColor);
             }
         }

@@ -120,11 +120,10 @@ using Hero = PRIRORIO.Battle.Hero;
         // hero's death ends combat as a loss.
         if (heroViews.Count>0)
         {
-            if (BattleGroundView.Instance.GetCameraFollow() != transform)
+            if (BattleGroundView.Instance.GetCameraFollow() == transform)
             {
-                return;
+                StartCoroutine(ResetCamerTarget());
             }
-            StartCoroutine(ResetCamerTarget());
         }
         else
         {
@@ -139,7 +138,7 @@ using Hero = PRIRORIO.Battle.Hero;
         yield return new WaitForSeconds(dieAnimTime-1);
         if (BattleGroundView.Instance.GetCameraFollow() != transform)
         {
-            yield return null;
+            yield break;
         }
         // Every remaining hero posts selection in turn, so the last one in the list ends up
         // selected.

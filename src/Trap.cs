@@ -62,7 +62,7 @@ public class Trap : MonoBehaviour
                         Destroy(gobj);
                     }
 
-                    tmp = null;
+                    tmp.Clear();
 
                     return;
                 }

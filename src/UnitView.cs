@@ -56,8 +56,13 @@ public class UnitView : MonoBehaviour
     /// Captured from the screen size when the view is created, so later resolution changes are not
     /// tracked.
     /// </summary>
-    Rect screenRect = new Rect(0, 0, Screen.width, Screen.height);
+    Rect screenRect;
     float maxSpeed = 8f;
+
+    void Awake()
+    {
+        screenRect = new Rect(0, 0, Screen.width, Screen.height);
+    }
 
     public virtual void Init(Unit unit)
     {

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using PRIRORIO.Battle;
 using SyleRel.Notifications;
 using UnityEngine;
@@ -85,12 +87,15 @@ namespace Prirorio.Tests
             List<UnitView> units = BattleManager.Instance.GetAllUnitView().ToList();
             Vector3[] before = units.Select(v => v.transform.position).ToArray();
 
-            Host.Seconds(2);
+            // Longer than the gap to the next music track, which falls in the pause.
+            Host.Seconds(8);
             Assert.Equal(before, units.Select(v => v.transform.position).ToArray());
 
             ForLuaHelper.PauseGameLogic(false);
             Host.Seconds(1);
             Assert.NotEqual(before[0], hero.transform.position);
+            IEnumerable invokes = (IEnumerable)typeof(Host).GetField("s_invokes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Contains(invokes.Cast<object>(), i => (string)i.GetType().GetField("method").GetValue(i) == "PlayBgMusic");
         }
     }
 }

@@ -186,6 +186,17 @@ namespace Prirorio.Tests
             Assert.Equal(2, system.GetParticles(particles));
             Assert.True(particles[0].position.x > 1f);
             Assert.Equal(0f, particles[1].position.x);
+
+            // A system away from the origin keeps its particles in its own space, as it does by default.
+            ParticlePointMove moved = new GameObject("moved").AddComponent<ParticlePointMove>();
+            moved.transform.position = new Vector3(0, 5, 0);
+            moved.target = move.target;
+            moved.speed = 1f;
+            moved.Play();
+            moved.GetComponent<ParticleSystem>().Emit(1);
+            Host.Seconds(1);
+            moved.GetComponent<ParticleSystem>().GetParticles(particles);
+            Assert.Equal(new Vector3(10, -5, 0), particles[0].position);
         }
 
         [Fact]
@@ -209,7 +220,7 @@ namespace Prirorio.Tests
             item.meshRenderer.material.SetColor("_RimColor", new Color(1, 1, 1, 1));
             item.Init(1f);
             Host.Seconds(0.5f);
-            Assert.True(item.meshRenderer.material.GetColor("_RimColor").a < 0.9f);
+            Assert.InRange(item.meshRenderer.material.GetColor("_RimColor").a, 0.45f, 0.55f);
             Host.Seconds(0.6f);
             Assert.True(ghost == null);
         }

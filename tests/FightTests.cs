@@ -82,6 +82,10 @@ namespace Prirorio.Tests
             BattleManager.Instance.Perform(new DamageAction(hero.Unit, hero.Unit, 1000));
             Assert.Equal(new object[] { 1 }, Game.Sent("OnHeroDie"));
             Assert.Empty(Game.Sent("CombatOver"));
+            // The player picks the other hero before the camera would move off the dead one.
+            Game.ClickUnit(other);
+            Host.Seconds(5);
+            Assert.Equal(new object[] { 1, 2 }, Game.Sent("PlayerHeroClick"));
             BattleManager.Instance.Perform(new DamageAction(other.Unit, other.Unit, 1000));
             Assert.Equal(new object[] { false }, Game.Sent("CombatOver"));
         }
@@ -124,6 +128,25 @@ namespace Prirorio.Tests
             Assert.Equal(3, damages.Count(d => d.source == hero.Unit && d.target == guard.Unit));
             Host.Frames(2);
             Assert.Equal(hero.Unit.BulletMaximum, hero.Unit.LeftBullet);
+        }
+
+        [Fact]
+        public void ABulletWhoseTargetDiesFliesOnPastAPillar()
+        {
+            Game.Battle();
+            Game.ParkAllMonsters();
+            MonsterView plant = Game.Monster<Plant>();
+            Game.Place(plant, new Vector3(1, 0, 5), 0);
+            HeroView hero = Game.Hero(0);
+            GameObject pillar = new GameObject("Pillar");
+            pillar.AddComponent<SphereCollider>();
+            pillar.transform.position = hero.hitPoint.position + (plant.hitPoint.position - hero.hitPoint.position) * 1.5f;
+
+            ForLuaHelper.SendMessageToC(MsgDefine.SET_CURHERO_QUIETNESS, true);
+            Assert.True(Game.RunUntil(() => Object.FindObjectOfType<BulletView>() != null, 3));
+            BattleManager.Instance.Perform(new DamageAction(hero.Unit, plant.Unit, 1000));
+            Host.Seconds(1.5f);
+            Assert.Null(Object.FindObjectOfType<BulletView>());
         }
 
         [Fact]

@@ -116,7 +116,14 @@ namespace Prirorio.Tests
             Assert.True(Game.RunUntil(() => monsters[1].Unit.CurHp < boxed, 1));
             GameObject flamer = GameObject.Find("flamethrower(Clone)");
             Assert.NotNull(flamer);
-            Assert.True(Game.RunUntil(() => flamer == null, 12));
+
+            // A second turret ends the first, whose flame stays out while it plays its death.
+            UseSkill("skill9");
+            Game.ClickGround(new Vector3(2, 0, 3));
+            Assert.True(Game.RunUntil(() => flamer.GetComponent<UnitView>().Unit.IsDead, 5));
+            Host.Seconds(1);
+            Assert.False(flamer.transform.Find("Dummy001/e_flames").gameObject.activeSelf);
+            Assert.True(Game.RunUntil(() => GameObject.Find("flamethrower(Clone)") == null, 12));
         }
 
         [Fact]

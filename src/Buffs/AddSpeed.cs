@@ -62,6 +62,7 @@ namespace Buffs
             if (_target.Unit.IsDead)
             {
                 OnDead();
+                return;
             }
             // Counts ticks of at least one real second. Limit 5 after GetMix ends the buff on the
             // fifth tick, about 5 s after Init.

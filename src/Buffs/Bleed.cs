@@ -32,6 +32,7 @@ namespace Buffs
             if (_target.Unit.IsDead)
             {
                 Destroy(this);
+                return;
             }
             // realtimeSinceStartup ignores time scale, so ticks keep coming while game time is
             // paused or slowed.

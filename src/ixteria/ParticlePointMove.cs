@@ -26,7 +26,8 @@ namespace ixteria
             if (target && m_system && m_system.isPlaying)
             {
                 m_particleCount = m_system.GetParticles(m_particleArray);
-                Vector3 targetPos = target.position;
+                // Particles in local space are compared with the target in the system's own space.
+                Vector3 targetPos = m_system.main.simulationSpace == ParticleSystemSimulationSpace.Local ? transform.InverseTransformPoint(target.position) : target.position;
                 for (int i = 0; i < m_particleCount; i++)
                 {
                     // Only particles older than startLifeTime seconds are pulled, so each one

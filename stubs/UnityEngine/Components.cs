@@ -291,6 +291,8 @@ namespace UnityEngine
     }
 
     /// <summary>Particles are emitted at the object, age with game time and die at the end of their lifetime.</summary>
+    public enum ParticleSystemSimulationSpace { Local, World, Custom }
+
     public class ParticleSystem : Component
     {
         public struct Particle
@@ -300,8 +302,23 @@ namespace UnityEngine
             public float remainingLifetime;
         }
 
+        public struct MainModule
+        {
+            internal ParticleSystem m_system;
+
+            public ParticleSystemSimulationSpace simulationSpace
+            {
+                get { return m_system.m_simulationSpace; }
+                set { m_system.m_simulationSpace = value; }
+            }
+        }
+
         List<Particle> m_particles = new List<Particle>();
         float m_lastTime;
+        ParticleSystemSimulationSpace m_simulationSpace;
+
+        /// <summary>Particles start at the system's origin, in its own space (Local, the default) or in the world's.</summary>
+        public MainModule main { get { return new MainModule { m_system = this }; } }
 
         public int maxParticles = 1000;
         public float startLifetime = 5f;
@@ -315,7 +332,7 @@ namespace UnityEngine
             Age();
             for (int i = 0; i < count && m_particles.Count < maxParticles; i++)
             {
-                m_particles.Add(new Particle { position = transform.position, startLifetime = startLifetime, remainingLifetime = startLifetime });
+                m_particles.Add(new Particle { position = m_simulationSpace == ParticleSystemSimulationSpace.Local ? Vector3.zero : transform.position, startLifetime = startLifetime, remainingLifetime = startLifetime });
             }
         }
 

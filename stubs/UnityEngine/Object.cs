@@ -301,6 +301,14 @@ namespace UnityEngine
             }
         }
 
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine co in m_coroutines)
+            {
+                co.m_done = true;
+            }
+        }
+
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null)
@@ -418,10 +426,15 @@ namespace UnityEngine
                     m_localPosition = value;
                     return;
                 }
-                Vector3 local = Quaternion.Inverse(m_parent.rotation) * (value - m_parent.position);
-                Vector3 s = m_parent.lossyScale;
-                m_localPosition = new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
+                m_localPosition = m_parent.InverseTransformPoint(value);
             }
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 world)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (world - position);
+            Vector3 s = lossyScale;
+            return new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
         }
 
         public Quaternion rotation
