@@ -90,6 +90,24 @@ namespace Prirorio.Tests
         }
 
         [Fact]
+        public void ASaveWhoseSectionLacksAFieldLoadsTheBundledSections()
+        {
+            Game.LoadData();
+            PrirorioDic.SaveEncryptFile();
+            var root = Json.Deserialize(FileControl.DecryptFile(PathManager.encryptPath)) as Dictionary<string, object>;
+            var sections = root["section"] as Dictionary<string, object>;
+            var entry = Json.Deserialize(sections["section2"].ToString()) as Dictionary<string, object>;
+            entry.Remove("rewardValues");
+            sections["section2"] = Json.Serialize(entry);
+            FileControl.EncryptFile(PathManager.encryptPath, Json.Serialize(root));
+
+            Game.ClearTables();
+            FileControl.Init();
+            Assert.Equal(1, ((SectionData)PrirorioDic.GetData("section", "section2")).UnlockCondValue[0].GetMix());
+            Assert.NotEmpty(PrirorioDic.dic["skillLevel"]);
+        }
+
+        [Fact]
         public void StatisticsAddAndOverwrite()
         {
             Game.LoadData();

@@ -113,9 +113,8 @@ namespace CoreSystem
         /// </summary>
         public static void SaveEncryptData(string keyName, string valueName, int value)
         {
-            // LookDic checks valueName against every key and sub-key in dic, not only under
-            // keyName, so this can still throw when keyName itself is missing.
-            if (LookDic(valueName))
+            // Only a sub-key that already stands under keyName is written.
+            if (dic.ContainsKey(keyName) && dic[keyName].ContainsKey(valueName))
             {
 
                 // The stored value is boxed and scrambled, replacing whatever object was there,
@@ -137,7 +136,7 @@ namespace CoreSystem
         /// </summary>
         public static void SaveEncryptData(string keyName, string valueName, string value)
         {
-            if (LookDic(valueName))
+            if (dic.ContainsKey(keyName) && dic[keyName].ContainsKey(valueName))
             {
 
                 dic[keyName][valueName] = FileControl.SetMix(value);
@@ -157,7 +156,7 @@ namespace CoreSystem
         /// </summary>
         public static void SaveEncryptData(string keyName, string valueName, float value)
         {
-            if (LookDic(valueName))
+            if (dic.ContainsKey(keyName) && dic[keyName].ContainsKey(valueName))
             {
 
                 dic[keyName][valueName] = FileControl.SetMix(value);
@@ -177,7 +176,7 @@ namespace CoreSystem
         /// </summary>
         public static void SaveInt(string keyName, string valueName, int value)
         {
-            if (LookDic(valueName))
+            if (dic.ContainsKey(keyName) && dic[keyName].ContainsKey(valueName))
             {
 
                 dic[keyName][valueName] = FileControl.SetMix(value);

@@ -22,7 +22,17 @@ namespace CoreSystem
         public static void Init()
         {
             Debug.Log("<color=green>***********初始化Section***********</color>");
-            ReadAcount();
+            try
+            {
+                ReadAcount();
+            }
+            catch (System.Exception e)
+            {
+                // A save that this version cannot read leaves no empty table: the defaults are loaded.
+                Debug.LogError("Section 加密文件读取失败 : " + e.Message);
+                PrirorioDic.dic.Remove("section");
+                InitEncryptedFile(sectionSourcePath);
+            }
         }
 
         // 开始读取数据      有加密文件用加密文件   没有用源文件  
@@ -37,8 +47,8 @@ namespace CoreSystem
 
                 string decrypttStr = FileControl.DecryptFile(PathManager.encryptPath);
 
-                // The outer key is added before any parsing. If parsing later throws, "section"
-                // stays registered but empty, and later calls skip loading.
+                // The outer key is added before any parsing. If parsing later throws, Init removes
+                // it again and loads the defaults.
                 if (!PrirorioDic.dic.ContainsKey("section"))
                 {
                     PrirorioDic.dic.Add("section", new Dictionary<string, object>() { });
@@ -67,8 +77,8 @@ namespace CoreSystem
                             sectionData.ScenesName = subDic["scenesName"].ToString();
                             sectionData.NextSection = subDic["nextSection"].ToString();
                             // Convert.ToInt32 is used because MiniJSON returns integers as long. A
-                            // missing key throws KeyNotFoundException instead of falling back to a
-                            // default.
+                            // missing key throws KeyNotFoundException, and Init then loads the
+                            // defaults.
                             sectionData.MapId = System.Convert.ToInt32(subDic["mapId"]);
                             sectionData.TalkStart = subDic["talkStart"].ToString();
                             sectionData.TalkEnd = subDic["talkEnd"].ToString();

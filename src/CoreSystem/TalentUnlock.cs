@@ -228,7 +228,7 @@ namespace CoreSystem
             int damageR = 0;
             float aspdR = 0;
             float disR = 0;
-            for (int i = 0; i < allTag.Count - 1; i++)
+            for (int i = 0; i < allTag.Count; i++)
             {
                 EquipInfo equipInfoT = new EquipInfo();
 
@@ -252,7 +252,7 @@ namespace CoreSystem
                     equipInfoT.Hp = hp;
                     equipInfoT.Damage = damage;
                     equipInfoT.Aspd = equipData.Aspd;
-                    equipInfoT.Dis = equipData.Aspd;
+                    equipInfoT.Dis = equipData.Dis;
                 }
 
                 // Each stat is unmixed before it is summed. For example, slots with hp 10 and 15
@@ -297,7 +297,7 @@ namespace CoreSystem
             equipInfo.Hp = hp;
             equipInfo.Damage = damage;
             equipInfo.Aspd = equipData.Aspd;
-            equipInfo.Dis = equipData.Aspd;
+            equipInfo.Dis = equipData.Dis;
             return equipInfo;
         }
 
