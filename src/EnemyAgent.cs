@@ -234,8 +234,8 @@ public class EnemyAgent : UnitAgent {
     /// Does not call base.OnDestroy.
     /// </summary>
     protected override void OnDestroy() {
-        NotificationExtensions.RemoveObserver(this, OnSeeTargetChage, "UnitSeeTargetChage");
-        NotificationExtensions.RemoveObserver(this, OnSeeTargetStatusChage, "UnitSeeChage");
+        NotificationExtensions.RemoveObserver(this, OnSeeTargetChage, "UnitSeeTargetChage", gameObject);
+        NotificationExtensions.RemoveObserver(this, OnSeeTargetStatusChage, "UnitSeeChage", gameObject);
     }
 
     #endregion

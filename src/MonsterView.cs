@@ -27,7 +27,7 @@ public class MonsterView : UnitView
      
     public override void Init(Unit unit)
     {
-        // The static list holds only live monsters; the death handler removes the entry.
+        // The static list holds only live monsters; the death handler or OnDestroy removes the entry.
         monsterViews.Add(this);
         base.Init(unit);
     }
@@ -38,8 +38,9 @@ public class MonsterView : UnitView
         // after half a second.
         if(!isPrepared) {
             yield return new WaitForSeconds(0.5f);
-            // The retry runs as its own coroutine while this one continues to the next line.
+            // The retry runs as its own coroutine and this one ends.
             StartCoroutine(SetNoisePosDirectly(pos));
+            yield break;
         }
         m_hearExer.SetNoisePos(pos);
     }
@@ -101,7 +102,7 @@ public class MonsterView : UnitView
     }
     protected override void OnDestroy()
     {
-
+        monsterViews.Remove(this);
         base.OnDestroy();
 
     }

@@ -32,6 +32,8 @@ public class SlotAttack : MonoBehaviour
 
         if (m_tarView != unitView)
         {
+            ReleaseSlot();
+            slot = -1;
             m_tarView = unitView;
             m_tarSlot = unitView.GetComponent<UnitSlot>();
             pathTime = 0;

@@ -31,6 +31,7 @@ public class TempTest : MonoBehaviour, IPointerClickHandler
         mask = ~mask;
         Debug.Log("~mask:" + mask);
 
+        _agent = GetComponent<NavMeshAgent>();
         Transform TransNpc = this.transform.GetChild(0);
         hitPoint = TransNpc.Find("midPointWorld");
         ResetAngleData();
@@ -57,13 +58,13 @@ public class TempTest : MonoBehaviour, IPointerClickHandler
 
         // Atan2(x, z) gives the yaw from +Z toward +X, matching Unity's Y rotation: p (1,0,1)
         // gives 45.
-        Vector3 p = Quaternion.Inverse(transform.rotation) * target.position;
+        Vector3 p = Quaternion.Inverse(transform.rotation) * (target.position - transform.position);
 
         float angle = Mathf.Atan2(p.x, p.z) * Mathf.Rad2Deg;
 
         Debug.Log(string.Format("<color=yellow>angle:{0}</color>", angle));
 
-        transform.localEulerAngles = new Vector3(0, angle, 0);
+        transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y + angle, 0);
     }
 
     // Update is called once per frame
@@ -73,9 +74,11 @@ public class TempTest : MonoBehaviour, IPointerClickHandler
         {//场景移动
             Ray rayTmp = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hitResult;
-            Physics.Raycast(rayTmp, out hitResult);
-            Vector3 hitetmp = hitResult.point;
-            _agent.SetDestination(hitetmp);
+            if (Physics.Raycast(rayTmp, out hitResult))
+            {
+                Vector3 hitetmp = hitResult.point;
+                _agent.SetDestination(hitetmp);
+            }
         }
 
         // While CheckDirectSee holds, this id's sectors are removed and notAddsector is reset, so
@@ -160,6 +163,7 @@ public class TempTest : MonoBehaviour, IPointerClickHandler
             }
 
             DrawHelper.It.sectorsDic[id] = secList;
+            secList = new List<Sector>();
             // With the default 90 and 64, the end test first passes on the 65th ray, after slot 64
             // is written, so indexes stay within the array.
             m_index = 0;

@@ -228,6 +228,7 @@ public class UnitEyeExer : MonoBehaviour
                 }
 
                 DrawHelper.It.sectorsDic[_unitView.Unit.Id] = secList;
+                secList = new List<Sector>();
                 _index = 0;
                 lastHit = areaRender.position;
             }

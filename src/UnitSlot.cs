@@ -52,7 +52,7 @@ public class UnitSlot : MonoBehaviour
             // The ring is created on first use, with every entry free.
             slots[group] = new List<Unit>();
 
-            int count = (int)(Mathf.PI * ca.AttackRange * 2 / INTERVAL);
+            int count = (int)(Mathf.PI * (ca.AttackRange - 1) * 2 / INTERVAL);
             for (int i = 0; i < count; i++)
             {
                 slots[group].Add(null);
@@ -89,9 +89,9 @@ public class UnitSlot : MonoBehaviour
                 }
 
                 RaycastHit hit;
-                // A ray from the slot at eye height toward the attacker's hit point must hit
+                // A ray from the slot at eye height toward this unit's hit point must hit
                 // nothing, or a Team1 object first, within range.
-                if (Physics.Raycast(checkPos, unitView.hitPoint.position - checkPos, out hit, ca.AttackRange, ~(1 << 11)))
+                if (Physics.Raycast(checkPos, GetComponent<UnitView>().hitPoint.position - checkPos, out hit, ca.AttackRange, ~(1 << 11)))
                 {
                     if (hit.transform.gameObject.layer != Layers.Team1.ToInt())
                     {
@@ -137,6 +137,10 @@ public class UnitSlot : MonoBehaviour
     /// </summary>
     private void OnDrawGizmosSelected()
     {
+        if (slots == null)
+        {
+            return;
+        }
         foreach (var k in slots.Keys)
         {
             for (int i = 0; i < slots[k].Count; i++)

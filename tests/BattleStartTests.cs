@@ -34,6 +34,13 @@ namespace Prirorio.Tests
             Assert.Same(Game.Hero(0), BattleGroundView.Instance.curHeroView);
             Assert.Same(Game.Hero(0).transform, BattleGroundView.Instance.GetCameraFollow());
             Assert.Equal(new object[] { 1 }, Game.Sent("PlayerHeroClick"));
+
+            // The sight cones drawn are those of the last sweeps alone.
+            Host.Seconds(1);
+            Assert.All(DrawHelper.It.sectorsDic.Values, s => Assert.InRange(s.Count, 1, 4));
+            // When the scene goes, its monsters leave the list.
+            Host.Reset();
+            Assert.Empty(MonsterView.monsterViews);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using CoreSystem;
 using ixteria;
 using LuaFramework;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -197,6 +198,42 @@ namespace Prirorio.Tests
             Host.Seconds(1);
             moved.GetComponent<ParticleSystem>().GetParticles(particles);
             Assert.Equal(new Vector3(10, -5, 0), particles[0].position);
+        }
+
+        [Fact]
+        public void TheTestWalkerTurnsToItsTargetAndWalksToAClickedCollider()
+        {
+            Game.Reset();
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0, 20, 0);
+            GameObject walker = new GameObject("walker");
+            walker.AddComponent<NavMeshAgent>();
+            GameObject npc = new GameObject("npc");
+            npc.transform.SetParent(walker.transform);
+            new GameObject("midPointWorld").transform.SetParent(npc.transform);
+            TempTest test = walker.AddComponent<TempTest>();
+            walker.transform.position = new Vector3(5, 0, 0);
+            walker.transform.eulerAngles = new Vector3(0, 90, 0);
+            test.target = new GameObject("target").transform;
+            test.target.position = new Vector3(5, 0, 5);
+            Host.Frame();
+
+            test.OnPointerClick(null);
+            Assert.True((walker.transform.forward - Vector3.forward).magnitude < 0.01f);
+
+            // A click on nothing leaves it standing; a click on a collider sends it there.
+            Host.PressMouse(0, camera.GetComponent<Camera>().WorldToScreenPoint(new Vector3(-3, 0, 3)));
+            Host.Seconds(1);
+            Assert.Equal(new Vector3(5, 0, 0), walker.transform.position);
+            GameObject rock = new GameObject("rock");
+            rock.AddComponent<SphereCollider>();
+            rock.transform.position = new Vector3(-3, 0, 3);
+            Host.PressMouse(0, camera.GetComponent<Camera>().WorldToScreenPoint(rock.transform.position));
+            Assert.True(Game.RunUntil(() => (walker.transform.position - rock.transform.position).magnitude < 1, 5));
+            // The sweep drawn is the last one alone.
+            Assert.InRange(DrawHelper.It.sectorsDic[2].Count, 1, 4);
         }
 
         [Fact]

@@ -69,6 +69,14 @@ namespace Prirorio.Tests
             Game.RunUntil(() => hero.Unit.CurHp < hero.Unit.MaxHp, 15);
             IDictionary slots = (IDictionary)typeof(UnitSlot).GetField("slots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hero.GetComponent<UnitSlot>());
             Assert.Contains(slots.Values.Cast<List<Unit>>().SelectMany(s => s), u => u == patrol.Unit);
+            // Every entry of the ring is a place of its own.
+            List<Unit> ring = slots.Values.Cast<List<Unit>>().Single(s => s.Contains(patrol.Unit));
+            float range = ((ICombatable)patrol.Unit).AttackRange;
+            Assert.Equal(ring.Count, Enumerable.Range(0, ring.Count).Select(i => hero.GetComponent<UnitSlot>().GetSlotPosition(range, i).ToString()).Distinct().Count());
+            // Asked for a place by another hero, the patrol gives up its place by this one.
+            patrol.GetComponent<SlotAttack>().GetSlotPosition(Game.Hero(1).gameObject, out Vector3 place);
+            Assert.DoesNotContain(slots.Values.Cast<List<Unit>>().SelectMany(s => s), u => u == patrol.Unit);
+            GameObject patrolObject = patrol.gameObject;
 
             BattleManager.Instance.Perform(new DamageAction(hero.Unit, patrol.Unit, 1000));
             Assert.True(patrol.Unit.IsDead);
@@ -86,6 +94,10 @@ namespace Prirorio.Tests
             Game.ClickUnit(other);
             Host.Seconds(5);
             Assert.Equal(new object[] { 1, 2 }, Game.Sent("PlayerHeroClick"));
+            // The dead patrol is gone, and so are the handlers it had for its own eye.
+            IDictionary table = (IDictionary)typeof(NotificationExtensions).GetField("s_table", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.True(patrolObject == null);
+            Assert.False(((IDictionary)table["UnitSeeTargetChage"]).Contains(patrolObject));
             BattleManager.Instance.Perform(new DamageAction(other.Unit, other.Unit, 1000));
             Assert.Equal(new object[] { false }, Game.Sent("CombatOver"));
         }
@@ -147,6 +159,25 @@ namespace Prirorio.Tests
             BattleManager.Instance.Perform(new DamageAction(hero.Unit, plant.Unit, 1000));
             Host.Seconds(1.5f);
             Assert.Null(Object.FindObjectOfType<BulletView>());
+        }
+
+        [Fact]
+        public void AnAttackerReservesNoSlotWithAPillarBeforeItsTarget()
+        {
+            Game.Battle();
+            Game.ParkAllMonsters();
+            HeroView hero = Game.Hero(0);
+            MonsterView patrol = Game.Monster<Patrol>();
+            Game.Place(patrol, hero.transform.position + new Vector3(0, 0, 8), 180);
+            float range = ((ICombatable)patrol.Unit).AttackRange;
+            GameObject pillar = new GameObject("Pillar");
+            pillar.AddComponent<SphereCollider>();
+            pillar.transform.position = hero.hitPoint.position + new Vector3(0, 0, (range - 1) / 2);
+
+            UnitSlot slots = hero.GetComponent<UnitSlot>();
+            int slot = slots.Reserve(patrol, patrol.gameObject);
+            Assert.NotEqual(-1, slot);
+            Assert.True((slots.GetSlotPosition(range, slot) - (hero.transform.position + new Vector3(0, 0, range - 1))).magnitude > 1);
         }
 
         [Fact]
