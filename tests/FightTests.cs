@@ -74,7 +74,7 @@ namespace Prirorio.Tests
             float range = ((ICombatable)patrol.Unit).AttackRange;
             Assert.Equal(ring.Count, Enumerable.Range(0, ring.Count).Select(i => hero.GetComponent<UnitSlot>().GetSlotPosition(range, i).ToString()).Distinct().Count());
             // Asked for a place by another hero, the patrol gives up its place by this one.
-            patrol.GetComponent<SlotAttack>().GetSlotPosition(Game.Hero(1).gameObject, out Vector3 place);
+            patrol.GetComponent<SlotAttack>().GetSlotPosition(Game.Hero(1).gameObject, out _);
             Assert.DoesNotContain(slots.Values.Cast<List<Unit>>().SelectMany(s => s), u => u == patrol.Unit);
             GameObject patrolObject = patrol.gameObject;
 

@@ -290,9 +290,9 @@ namespace UnityEngine
         public Material material = new Material();
     }
 
-    /// <summary>Particles are emitted at the object, age with game time and die at the end of their lifetime.</summary>
     public enum ParticleSystemSimulationSpace { Local, World, Custom }
 
+    /// <summary>Particles are emitted at the object, age with game time and die at the end of their lifetime.</summary>
     public class ParticleSystem : Component
     {
         public struct Particle
