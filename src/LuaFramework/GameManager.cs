@@ -15,7 +15,7 @@ namespace LuaFramework
 
         private void Start()
         {
-            m_upgrade = AppConst.UpdateMode ? (IUpgrade)new UpgradeAlpha(this) : new Upgrade(this);
+            m_upgrade = AppConst.UpdateMode ? new UpgradeAlpha(this) : new Upgrade(this);
             m_upgrade.CheckUpgrade();
         }
 

@@ -117,7 +117,7 @@ namespace LuaFramework
 						streamWriter = File.Create (filePath);
 
 						int size = 2048;
-						byte[] data = new byte[2048];
+						byte[] data = new byte[size];
 						while (true) {
 							size = zipInStream.Read (data, 0, data.Length);
 							if (size > 0)

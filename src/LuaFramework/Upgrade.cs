@@ -94,12 +94,12 @@ public class Upgrade : IUpgrade
 		yield return StartCoroutine (resourceunzipper.UnZip ());
 
 		//删除.meta
-		string[] files1 = Directory.GetFiles(dataPath,"*.*",SearchOption.AllDirectories);
+		string[] allFiles = Directory.GetFiles(dataPath,"*.*",SearchOption.AllDirectories);
 
 
-		for(int i = 0;i < files1.Length;i++){
-			if(files1[i].EndsWith(".meta")){
-				File.Delete(files1[i]);
+		for(int i = 0;i < allFiles.Length;i++){
+			if(allFiles[i].EndsWith(".meta")){
+				File.Delete(allFiles[i]);
 			}
 		}
 
@@ -138,9 +138,9 @@ public class Upgrade : IUpgrade
         patchFile = Application.temporaryCachePath + "/" + patchFile;
         if (File.Exists(patchFile))
             File.Delete(patchFile);
-        FileStream pathWriter = File.Create(patchFile);
-        pathWriter.Write(www.bytes, 0, www.bytes.Length);
-        pathWriter.Close();
+        FileStream patchWriter = File.Create(patchFile);
+        patchWriter.Write(www.bytes, 0, www.bytes.Length);
+        patchWriter.Close();
 
         yield return new WaitForEndOfFrame();
         

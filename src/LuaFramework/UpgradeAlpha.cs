@@ -124,9 +124,9 @@ namespace LuaFramework
         private IEnumerator StreamingAssetsDownload()
         {
             string resPath = Application.persistentDataPath + "/";
-            string alphaPath = resPath + "StreamingAssets.zip";
-            Debug.Log("Path:"+alphaPath);
-            if (!File.Exists(alphaPath))
+            string zipPath = resPath + "StreamingAssets.zip";
+            Debug.Log("Path:"+zipPath);
+            if (!File.Exists(zipPath))
             {
                 Debug.Log("Path:" + Application.persistentDataPath + "/StreamingAssets.zxt");
                 int retryCount = 0;
@@ -167,13 +167,12 @@ namespace LuaFramework
             string resPath = Util.AppContentPath();
             if (Directory.Exists(dataPath))
             {
-                DirectoryInfo tripst_path = new DirectoryInfo(dataPath);
-                foreach (FileInfo i in tripst_path.GetFiles())
+                DirectoryInfo dataDir = new DirectoryInfo(dataPath);
+                foreach (FileInfo i in dataDir.GetFiles())
                 {
                     File.Delete(i.FullName);
                 }
-                var arr_dir = tripst_path.GetDirectories();
-                foreach (System.IO.DirectoryInfo d in arr_dir)
+                foreach (DirectoryInfo d in dataDir.GetDirectories())
                 {
                     Directory.Delete(d.FullName,true);
                 }
@@ -247,9 +246,9 @@ namespace LuaFramework
             {
                 File.Delete(patchFile);
             }
-            var pathWriter = File.Create(patchFile);
-            pathWriter.Write(www.bytes, 0, www.bytes.Length);
-            pathWriter.Close();
+            var patchWriter = File.Create(patchFile);
+            patchWriter.Write(www.bytes, 0, www.bytes.Length);
+            patchWriter.Close();
 
             yield return new WaitForEndOfFrame();
 
@@ -343,14 +342,14 @@ namespace LuaFramework
 
             try
             {
-                HttpWebRequest reqheader = (HttpWebRequest)WebRequest.CreateDefault(new Uri(url));
-                reqheader.Method = "HEAD";
-                HttpWebResponse hteheader = (HttpWebResponse)reqheader.GetResponse();
-                if (hteheader.StatusCode == HttpStatusCode.OK)
+                HttpWebRequest headRequest = (HttpWebRequest)WebRequest.CreateDefault(new Uri(url));
+                headRequest.Method = "HEAD";
+                HttpWebResponse headResponse = (HttpWebResponse)headRequest.GetResponse();
+                if (headResponse.StatusCode == HttpStatusCode.OK)
                 {
-                    totalLen = hteheader.ContentLength;
+                    totalLen = headResponse.ContentLength;
                 }
-                hteheader.Close();
+                headResponse.Close();
             } catch (Exception ex)
             {
                 Debug.LogError("Download ContentLength error:" + ex.ToString());
@@ -418,7 +417,7 @@ namespace LuaFramework
 
                     try
                     {
-                        nReadSize = ns.Read(nbytes, 0, 8192);
+                        nReadSize = ns.Read(nbytes, 0, nbytes.Length);
                     }
                     catch (Exception ex)
                     {
@@ -434,7 +433,7 @@ namespace LuaFramework
                             double Percent = (readSize / totalLen) * 100;
                             string perStr = "" + System.Math.Round(Percent, 1);
                             m_gameManager.SendMessageCommand("UpdateDownload", perStr);
-                            nReadSize = ns.Read(nbytes, 0, 8192);
+                            nReadSize = ns.Read(nbytes, 0, nbytes.Length);
                         }
                         catch (Exception ex)
                         {
