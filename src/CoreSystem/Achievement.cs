@@ -34,23 +34,23 @@ namespace CoreSystem
                 foreach (object d in dicList)
                 {
                     Dictionary<string, object> dic2 = (Dictionary<string, object>)d;
-                    AchievementData done = new AchievementData();
-                    done.Name = dic2["name"].ToString();
-                    done.AchievementName = dic2["achievementName"].ToString();
-                    done.Profile = dic2["profile"].ToString();
-                    done.Icon = dic2["icon"].ToString();
-                    done.UnlockProfile = dic2["unlockProfile"].ToString();
-                    done.AwardIcon = dic2["awardIcon"].ToString();
+                    AchievementData achievementData = new AchievementData();
+                    achievementData.Name = dic2["name"].ToString();
+                    achievementData.AchievementName = dic2["achievementName"].ToString();
+                    achievementData.Profile = dic2["profile"].ToString();
+                    achievementData.Icon = dic2["icon"].ToString();
+                    achievementData.UnlockProfile = dic2["unlockProfile"].ToString();
+                    achievementData.AwardIcon = dic2["awardIcon"].ToString();
 
-                    done.TargetType = dic2["targetType"].ToString();
-                    done.TargetName = dic2["targetName"].ToString();
+                    achievementData.TargetType = dic2["targetType"].ToString();
+                    achievementData.TargetName = dic2["targetName"].ToString();
                     // Goes through Convert.ToInt32 and then the int overload of MixControl.SetMix.
                     // unlockCondValue below uses the string overload instead.
-                    done.TargetValue = MixControl.SetMix(Convert.ToInt32(dic2["targetValue"]));
+                    achievementData.TargetValue = MixControl.SetMix(Convert.ToInt32(dic2["targetValue"]));
 
-                    done.AwardType = dic2["awardType"].ToString();
-                    done.AwardName = dic2["awardName"].ToString();
-                    done.AwardValue = MixControl.SetMix(Convert.ToInt32(dic2["awardValue"]));
+                    achievementData.AwardType = dic2["awardType"].ToString();
+                    achievementData.AwardName = dic2["awardName"].ToString();
+                    achievementData.AwardValue = MixControl.SetMix(Convert.ToInt32(dic2["awardValue"]));
 
                     // The three unlockCond lists are read independently with no length check.
                     // Pairing them up by index relies on the JSON keeping them aligned.
@@ -60,7 +60,7 @@ namespace CoreSystem
                     {
                         unlockCondType.Add(o.ToString());
                     }
-                    done.UnlockCondType = unlockCondType;
+                    achievementData.UnlockCondType = unlockCondType;
 
                     List<object> list2 = dic2["unlockCondName"] as List<object>;
                     List<string> unlockCondName = new List<string>();
@@ -68,7 +68,7 @@ namespace CoreSystem
                     {
                         unlockCondName.Add(o.ToString());
                     }
-                    done.UnlockCondName = unlockCondName;
+                    achievementData.UnlockCondName = unlockCondName;
 
                     List<object> list3 = dic2["unlockCondValue"] as List<object>;
                     List<int> unlockCondValue = new List<int>();
@@ -76,9 +76,9 @@ namespace CoreSystem
                     {
                         unlockCondValue.Add(MixControl.SetMix(o.ToString()));
                     }
-                    done.UnlockCondValue = unlockCondValue;
+                    achievementData.UnlockCondValue = unlockCondValue;
 
-                    PrirorioDic.invariant["achievement"].Add(dic2["name"].ToString(), done);
+                    PrirorioDic.invariant["achievement"].Add(dic2["name"].ToString(), achievementData);
                 }                                                                                       //数据读取成功！
 
                 Debug.Log("成功");

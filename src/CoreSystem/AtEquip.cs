@@ -51,14 +51,14 @@ namespace CoreSystem
             if (File.Exists(PathManager.encryptPath))
             {
                 Debug.Log("读取到加密文件    atEquip");
-                string pitafter = FileControl.DecryptFile(PathManager.encryptPath);
+                string decryptedStr = FileControl.DecryptFile(PathManager.encryptPath);
                 if (!PrirorioDic.dic.ContainsKey("atEquip"))
                 {
                     PrirorioDic.dic.Add("atEquip", new Dictionary<string, object>());
                     // In the save, "atEquip" is an object keyed by hero type. Each value is itself
                     // a JSON string written by AtEquipData.ToString, so it is parsed a second
                     // time.
-                    var decodes = Json.Deserialize(pitafter) as Dictionary<string, object>;
+                    var decodes = Json.Deserialize(decryptedStr) as Dictionary<string, object>;
                     var dic = decodes["atEquip"] as Dictionary<string, object>;
                     foreach (string key in dic.Keys)
                     {
@@ -150,17 +150,14 @@ namespace CoreSystem
         /// </summary>
         static private AtEquipData GetATEquipData(string type)
         {
-            AtEquipData atEquip = PrirorioDic.GetData("atEquip", type) as AtEquipData;
-            return atEquip;
+            return PrirorioDic.GetData("atEquip", type) as AtEquipData;
         }
 
 
         //从equipDic中取得equip数据
         static private EquipData GetTatData(string equipName)
         {
-            EquipData data = new EquipData();
-            data = PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
-            return data;
+            return PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
         }
 
 
@@ -338,8 +335,7 @@ namespace CoreSystem
                 }
 
             }
-            EquipData pitafter = PrirorioDic.GetInvariantData("equip", weaponName) as EquipData;
-            return pitafter;
+            return PrirorioDic.GetInvariantData("equip", weaponName) as EquipData;
         }
         #endregion
     }

@@ -31,21 +31,21 @@ namespace CoreSystem
                 foreach (object d in dicList)
                 {
                     Dictionary<string, object> dic2 = (Dictionary<string, object>)d;
-                    EquipData done = new EquipData();
-                    done.Name = dic2["name"].ToString();
-                    done.EquipName = dic2["equipName"].ToString();
-                    done.Profile = dic2["profile"].ToString();
-                    done.Type = dic2["type"].ToString();
-                    done.Tag = dic2["tag"].ToString();
-                    done.Icon = dic2["icon"].ToString();
-                    done.WeaponPath = dic2["weaponPath"].ToString();
+                    EquipData equipData = new EquipData();
+                    equipData.Name = dic2["name"].ToString();
+                    equipData.EquipName = dic2["equipName"].ToString();
+                    equipData.Profile = dic2["profile"].ToString();
+                    equipData.Type = dic2["type"].ToString();
+                    equipData.Tag = dic2["tag"].ToString();
+                    equipData.Icon = dic2["icon"].ToString();
+                    equipData.WeaponPath = dic2["weaponPath"].ToString();
                     // The float stats are parsed from their string form, so culture rules for
                     // Convert.ToSingle apply. Int stats use the string overload of SetMix.
-                    done.Dis = FileControl.SetMix(Convert.ToSingle(dic2["dis"].ToString()));
-                    done.Aspd = FileControl.SetMix(Convert.ToSingle(dic2["aspd"].ToString()));
-                    done.ReboundTime = FileControl.SetMix(Convert.ToSingle(dic2["reboundTime"].ToString()));
-                    done.NumberBullets = FileControl.SetMix(dic2["numberBullets"].ToString());
-                    done.Buy = FileControl.SetMix(dic2["buy"].ToString());
+                    equipData.Dis = FileControl.SetMix(Convert.ToSingle(dic2["dis"].ToString()));
+                    equipData.Aspd = FileControl.SetMix(Convert.ToSingle(dic2["aspd"].ToString()));
+                    equipData.ReboundTime = FileControl.SetMix(Convert.ToSingle(dic2["reboundTime"].ToString()));
+                    equipData.NumberBullets = FileControl.SetMix(dic2["numberBullets"].ToString());
+                    equipData.Buy = FileControl.SetMix(dic2["buy"].ToString());
 
                     // hp, damage and consume are per-level lists whose indexes are expected to
                     // line up. Nothing here checks their lengths, and a missing key throws.
@@ -55,7 +55,7 @@ namespace CoreSystem
                     {
                         hp.Add(FileControl.SetMix(o.ToString()));
                     }
-                    done.Hp = hp;
+                    equipData.Hp = hp;
 
                     List<object> list1 = dic2["damage"] as List<object>;
                     List<int> damage = new List<int>();
@@ -63,7 +63,7 @@ namespace CoreSystem
                     {
                         damage.Add(FileControl.SetMix(o.ToString()));
                     }
-                    done.Damage = damage;
+                    equipData.Damage = damage;
 
                     List<object> list2 = dic2["consume"] as List<object>;
                     List<int> consume = new List<int>();
@@ -71,9 +71,9 @@ namespace CoreSystem
                     {
                         consume.Add(FileControl.SetMix(o.ToString()));
                     }
-                    done.Consume = consume;
+                    equipData.Consume = consume;
 
-                    PrirorioDic.invariant["equip"].Add(dic2["name"].ToString(), done);
+                    PrirorioDic.invariant["equip"].Add(dic2["name"].ToString(), equipData);
                 }                                                                                       //数据读取成功！
 
                 Debug.Log("成功");

@@ -67,9 +67,7 @@ namespace CoreSystem
 
             using (StreamReader sr = File.OpenText(fullPath))
             {
-                string fileStr = sr.ReadToEnd();
-
-                return fileStr;
+                return sr.ReadToEnd();
             }
         }
 
@@ -123,15 +121,12 @@ namespace CoreSystem
         }
         public static int SetMix(string str)
         {
-            int intValue = int.Parse(str);
-
-            return SetMix(intValue);
+            return SetMix(int.Parse(str));
         }
 
         public static int GetUnMix(string value)
         {
-            int data = int.Parse(value);
-            return GetUnMix(data);
+            return GetUnMix(int.Parse(value));
         }
         public static float GetUnMix(float value)
         {

@@ -317,8 +317,7 @@ namespace CoreSystem
             dic.Add("skillPoint", SkillPoint);
             dic.Add("weaponPoint", WeaponPoint);
             dic.Add("guidepostPath", GuidepostPath);
-            string str = Json.Serialize(dic);
-            return str;
+            return Json.Serialize(dic);
         }
 
     }

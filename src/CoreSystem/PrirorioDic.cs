@@ -35,9 +35,7 @@ namespace CoreSystem
 
             // Throws KeyNotFoundException if either key is missing; gives null if the stored entry
             // is not a PrirorioData.
-            PrirorioData data = dic[keyName][valueName] as PrirorioData;
-
-            return data;
+            return dic[keyName][valueName] as PrirorioData;
 
         }
 
@@ -69,9 +67,7 @@ namespace CoreSystem
         {
 
             // Throws if either key is missing rather than returning null.
-            InvariantData data = invariant[keyName][valueName] as InvariantData;
-
-            return data;
+            return invariant[keyName][valueName] as InvariantData;
 
         }
 
@@ -104,8 +100,7 @@ namespace CoreSystem
             HeroData heroData = GetData("hero", player.GointoHeroes[id - 1]) as HeroData;
             // A hero's Type names an invariant table, and the row key is the unscrambled level as
             // text, for example level 3 reads row "3".
-            HeroUpgradeData upgradeData = GetInvariantData(heroData.Type, FileControl.GetUnMix(heroData.Level).ToString()) as HeroUpgradeData;
-            return upgradeData;
+            return GetInvariantData(heroData.Type, FileControl.GetUnMix(heroData.Level).ToString()) as HeroUpgradeData;
         }
 
         /// <summary>

@@ -144,16 +144,13 @@ namespace CoreSystem
         {
             // Gear is looked up under "TalentUnlock". If the entry is not an AtEquipData, "as"
             // yields null and the callers throw on first use.
-            AtEquipData atEquipdata = PrirorioDic.GetData("TalentUnlock", type) as AtEquipData;
-            return atEquipdata;
+            return PrirorioDic.GetData("TalentUnlock", type) as AtEquipData;
 
         }
 
         private static EquipData GetTatData(string equipName)
         {
-            EquipData equipdata = new EquipData();
-            equipdata = PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
-            return equipdata;
+            return PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
         }
 
         /// <summary>
