@@ -155,7 +155,7 @@ namespace CoreSystem
 
 
         //从equipDic中取得equip数据
-        static private EquipData GetTatData(string equipName)
+        static private EquipData GetEquipData(string equipName)
         {
             return PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
         }
@@ -207,16 +207,15 @@ namespace CoreSystem
             switch (tag)
             {
                 case "weapon":
-                    string equipWeapon;
-                    return equipWeapon = atData.WeaponName;
+                    return atData.WeaponName;
                 case "helmet":
-                    return equipWeapon = atData.HelmetName;
+                    return atData.HelmetName;
                 case "cuirass":
-                    return equipWeapon = atData.CuirassName;
+                    return atData.CuirassName;
                 case "legguard":
-                    return equipWeapon = atData.LegguardName;
+                    return atData.LegguardName;
                 case "shoe":
-                    return equipWeapon = atData.ShoeName;
+                    return atData.ShoeName;
                 default:
                     return null;
             }
@@ -249,7 +248,7 @@ namespace CoreSystem
                 }
                 else
                 {
-                    EquipData equipData = GetTatData(name);
+                    EquipData equipData = GetEquipData(name);
                     EquipLevelData equipLevel = PrirorioDic.GetData("equipLevel", name) as EquipLevelData;
                     // Intensify is kept mixed in EquipLevelData, so it is unmixed before it is
                     // used as an index into the per-level stat arrays.
@@ -290,7 +289,7 @@ namespace CoreSystem
             }
             else
             {
-                EquipData equipData = GetTatData(name);
+                EquipData equipData = GetEquipData(name);
                 EquipLevelData equipLevel = PrirorioDic.GetData("equipLevel", name) as EquipLevelData;
                 int EquipHpValue = equipData.Hp[MixControl.GetMix(equipLevel.Intensify)];
                 int EquipDamageValue = equipData.Damage[MixControl.GetMix(equipLevel.Intensify)];

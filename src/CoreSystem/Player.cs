@@ -175,7 +175,7 @@ namespace CoreSystem
             else
             {
                 Debug.Log("没有读取到加密文件    Player");
-                // OnceInit runs before the profile is built, and line 981 reads
+                // OnceInit runs before the profile is built, and InitEncryptedFile reads
                 // FileControl.RandomFactor right after it.
                 FileControl.OnceInit();
                 Debug.Log("正在读取源文件地址 : " + PathManager.playerSourcePath);
@@ -238,7 +238,7 @@ namespace CoreSystem
 
                             player.GameQuality = Convert.ToInt32(data["gameQuality"]);
 
-                            player.RandomFactor = SetRandomFactor(int.Parse(FileControl.RandomFactor.ToString()));
+                            player.RandomFactor = SetRandomFactor(FileControl.RandomFactor);
 
                             List<object> gointoHeroes = data["gointoHeroes"] as List<object>;
                             List<string> GointoHeroes = new List<string>();

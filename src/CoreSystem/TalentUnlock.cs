@@ -148,7 +148,7 @@ namespace CoreSystem
 
         }
 
-        private static EquipData GetTatData(string equipName)
+        private static EquipData GetEquipData(string equipName)
         {
             return PrirorioDic.GetInvariantData("equip", equipName) as EquipData;
         }
@@ -240,7 +240,7 @@ namespace CoreSystem
                 }
                 else
                 {
-                    EquipData equipData = GetTatData(equipName);
+                    EquipData equipData = GetEquipData(equipName);
                     EquipLevelData equipLevelData = PrirorioDic.GetData("equipLevel", equipName) as EquipLevelData;
                     // Intensify indexes the per-level stat arrays. A level at or beyond the array
                     // length throws ArgumentOutOfRangeException.
@@ -287,7 +287,7 @@ namespace CoreSystem
 
                 return equipInfo;
             }
-            EquipData equipData = GetTatData(equipName);
+            EquipData equipData = GetEquipData(equipName);
             EquipLevelData equipLevelData = PrirorioDic.GetData("equipLevel", equipName) as EquipLevelData;
             int hp = equipData.Hp[equipLevelData.Intensify];
             int damage = equipData.Damage[equipLevelData.Intensify];
