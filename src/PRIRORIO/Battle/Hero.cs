@@ -57,8 +57,6 @@ namespace PRIRORIO.Battle
 			set;
 		}
 
-		private int curHp;
-		
 		/// <summary>
 		/// The setter clamps only the upper bound to MaxHp, so MaxHp must be assigned before CurHp.
 		/// Negative values are stored as given.

@@ -2,12 +2,12 @@ using UnityEngine;
 
 namespace PRIRORIO.Battle
 {
+    /// <summary>
+    /// Same fields as MoveAction. Handlers tell the two apart only by type.
+    /// </summary>
     public class MoveStartAction : GameAction
     {
         public Unit source;
-        /// <summary>
-        /// Same fields as MoveAction. Handlers tell the two apart only by type.
-        /// </summary>
         public Vector3 des;
 
         public MoveStartAction(Unit source, Vector3 des)

@@ -5,7 +5,7 @@ namespace SyleRel.AspectContainer
     /// <summary>
     /// An implementation of an <see cref="IState" /> that has basic logic.
     /// </summary>
-    public abstract class BaseState : Aspect, IState, IAspect
+    public abstract class BaseState : Aspect, IState
     {
         protected BaseState()
         {

@@ -1,10 +1,9 @@
-using System;
 using System.Collections.Generic;
 
 namespace SyleRel.AspectContainer
 {
     /// <summary>
-    /// An implementation of the <see cref="T:SyleRel.AspectContainer.IContainer" />.
+    /// An implementation of the <see cref="IContainer" />.
     /// </summary>
     public class Container : IContainer
     {
@@ -15,7 +14,7 @@ namespace SyleRel.AspectContainer
         {
             // Builds T with its parameterless constructor, then registers it like a supplied
             // aspect.
-            return this.AddAspect<T>(Activator.CreateInstance<T>(), key);
+            return this.AddAspect<T>(new T(), key);
         }
 
         /// <inheritdoc />
@@ -24,8 +23,8 @@ namespace SyleRel.AspectContainer
             // Without a key the type name is used, so two aspects of one type need distinct keys.
             // Add throws on a duplicate key.
             key = key ?? typeof(T).Name;
-            this.aspects.Add(key, (IAspect)aspect);
-            aspect.Container = (IContainer)this;
+            this.aspects.Add(key, aspect);
+            aspect.Container = this;
             return aspect;
         }
 
@@ -35,14 +34,13 @@ namespace SyleRel.AspectContainer
             key = key ?? typeof(T).Name;
             // A missing key gives default(T). An aspect of another type stored under this key
             // makes the cast throw.
-            T obj = this.aspects.ContainsKey(key) ? (T)this.aspects[key] : default(T);
-            return obj;
+            return this.aspects.ContainsKey(key) ? (T)this.aspects[key] : default(T);
         }
 
         /// <inheritdoc />
-        public System.Collections.Generic.ICollection<IAspect> Aspects()
+        public ICollection<IAspect> Aspects()
         {
-            return (System.Collections.Generic.ICollection<IAspect>)this.aspects.Values;
+            return this.aspects.Values;
         }
     }
 }

@@ -20,15 +20,15 @@ namespace SyleRel.AspectContainer
             IState currentState = this.currentState;
             // Each state type is created once, stored under its type name, and reused on later
             // changes.
-            T state = this.Container.GetAspect<T>((string)null) ?? this.Container.AddAspect<T>((string)null);
+            T state = this.Container.GetAspect<T>() ?? this.Container.AddAspect<T>();
             if (currentState != null)
             {
                 // Changing to the current state does nothing, so Exit and Enter do not run again.
-                if ((object)currentState == (object)state)
+                if (currentState == state)
                 {
                     return;
                 }
-                if (!currentState.CanTransition((IState)state))
+                if (!currentState.CanTransition(state))
                 {
                     return;
                 }
@@ -37,7 +37,7 @@ namespace SyleRel.AspectContainer
                 currentState.Exit();
             }
 
-            this.currentState = (IState)state;
+            this.currentState = state;
             // On the first change previousState becomes null.
             this.previousState = currentState;
             state.Enter();
