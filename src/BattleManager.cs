@@ -54,16 +54,16 @@ public class BattleManager : MonoBehaviour, IAspect
     public Dictionary<string, object> GetMapPosCfg()
     {
         Debug.Log(string.Format("<color=yellow>MapId:{0}</color>", CoreSystem.PrirorioDic.player.MapId));
-        // Reads Resources/Battle/Data/MapPos{MapId} as JSON. A missing asset leaves temp null and
-        // throws.
+        // Reads Resources/Battle/Data/MapPos{MapId} as JSON. A missing asset leaves mapPosAsset null
+        // and throws.
         string mapPosPath = string.Format("Battle/Data/MapPos{0}", CoreSystem.PrirorioDic.player.MapId);
         //从resource中读取出来 因为解密问题
-        TextAsset temp = Resources.Load<TextAsset>(mapPosPath);
-        Dictionary<string, object> temp2 = Json.Deserialize(temp.text) as Dictionary<string, object>;
+        TextAsset mapPosAsset = Resources.Load<TextAsset>(mapPosPath);
+        Dictionary<string, object> mapPos = Json.Deserialize(mapPosAsset.text) as Dictionary<string, object>;
         // The parsed dictionary no longer needs the text asset, so the asset is unloaded right
         // away.
-        Resources.UnloadAsset(temp);
-        return temp2;
+        Resources.UnloadAsset(mapPosAsset);
+        return mapPos;
     }
 
     private void Awake()
@@ -135,10 +135,8 @@ public class BattleManager : MonoBehaviour, IAspect
                 creatureId++;
                 Unit unit = UnitFactory.CreateUnit(HeroUpData, team.teamID);
                 unit.mode = team.mode;
-                string str = heroNames[i].ToString();
-
                 // Each key holds two vectors split at '_': position first, Euler angles second.
-                string[] datas = str.Split('_');
+                string[] datas = heroNames[i].Split('_');
                 unit.eulerAngles = CommonTool.Vec3Parse(datas[1]);
                 unit.position = CommonTool.Vec3Parse(datas[0]);
                 team.units.Add(unit);
@@ -170,8 +168,8 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
             soldier.mode = team.mode;
             string[] datas = key.Split('_');
             soldier.eulerAngles = CommonTool.Vec3Parse(datas[1]);
-            Vector3 trap = CommonTool.Vec3Parse(datas[0]);
-            soldier.position = trap;
+            Vector3 spawnPoint = CommonTool.Vec3Parse(datas[0]);
+            soldier.position = spawnPoint;
             // Value fields from index 2 on name linked alertors. "~" in the third field means
             // none, even if more fields follow.
             if (datas2.Length > 2 && datas2[2] != "~")
@@ -203,15 +201,15 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
         Dictionary<string, object>.KeyCollection alertorKeys = alertorsDic.Keys;
         foreach (string key in alertorKeys)
         {
-            GameObject safeDoorsGo = Instantiate(Resources.Load("Prefabs/p_alertor")) as GameObject;
-            Transform safeParTrans = safeDoorsGo.transform;
-            safeParTrans.ResetParent(alertorsParTrans);
+            GameObject alertorGo = Instantiate(Resources.Load("Prefabs/p_alertor")) as GameObject;
+            Transform alertorTrans = alertorGo.transform;
+            alertorTrans.ResetParent(alertorsParTrans);
 			string[] datas = key.Split('_');
 			// Only the position part of the key is used. Alertors get no rotation from the map.
-			safeParTrans.localPosition = CommonTool.Vec3Parse(datas[0]);
+			alertorTrans.localPosition = CommonTool.Vec3Parse(datas[0]);
             string alertorName = alertorsDic[key].ToString();
-            safeDoorsGo.gameObject.name = alertorName;
-            Alertor alertor = TransformExtensions.GetOrAddComponent<Alertor>(safeParTrans);
+            alertorGo.gameObject.name = alertorName;
+            Alertor alertor = alertorTrans.GetOrAddComponent<Alertor>();
            
             alertorDic[alertorName] = alertor;
         }
@@ -241,25 +239,25 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
             soldier.mode = team.mode;
             string[] datas = key.Split('_');
             soldier.eulerAngles = CommonTool.Vec3Parse(datas[1]);
-            Vector3 trap = CommonTool.Vec3Parse(datas[0]);
-            soldier.position = trap;
+            Vector3 spawnPoint = CommonTool.Vec3Parse(datas[0]);
+            soldier.position = spawnPoint;
             // The plant remembers its spawn point.
             Plant plant = soldier.AddAspect<Plant>();
-            plant.plantPoint = trap;
+            plant.plantPoint = spawnPoint;
             team.units.Add(soldier);
         }
     }
     void InitGuards(Team team, DataSystem dataSystem)
     {
-        object plants = null;
-        mapPosData.TryGetValue("guards", out plants);
-        if (plants == null)
+        object guards = null;
+        mapPosData.TryGetValue("guards", out guards);
+        if (guards == null)
         {
             return;
         }
-        Dictionary<string, object> guardsDic = plants as Dictionary<string, object>;
-        Dictionary<string, object>.KeyCollection plantsKeys = guardsDic.Keys;
-        foreach (string key in plantsKeys)
+        Dictionary<string, object> guardsDic = guards as Dictionary<string, object>;
+        Dictionary<string, object>.KeyCollection guardsKeys = guardsDic.Keys;
+        foreach (string key in guardsKeys)
         {
             string value = guardsDic[key] as string;
             string[] dataSets = value.Split('_');
@@ -270,11 +268,11 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
             soldier.mode = team.mode;
             string[] datas = key.Split('_');
             soldier.eulerAngles = CommonTool.Vec3Parse(datas[1]);
-            Vector3 trap = CommonTool.Vec3Parse(datas[0]);
-            soldier.position = trap;
+            Vector3 spawnPoint = CommonTool.Vec3Parse(datas[0]);
+            soldier.position = spawnPoint;
             // The guard remembers its spawn point.
             Guard guard = soldier.AddAspect<Guard>();
-            guard.guardPoint = trap;
+            guard.guardPoint = spawnPoint;
             team.units.Add(soldier);
         }
     }
@@ -292,11 +290,11 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
         for (int counter = 0; counter < patrolsDic.Count / 2; counter++)
         {
             Dictionary<string, object> patrolPointsDic = patrolsDic["patrolPoints (" + counter + ")"] as Dictionary<string, object>;
-            Dictionary<string, object>.KeyCollection plantsKeys = patrolPointsDic.Keys;
+            Dictionary<string, object>.KeyCollection patrolKeys = patrolPointsDic.Keys;
             // Route points come from the position part of each key. The values are not read.
             Vector3[] patrolPoints = new Vector3[patrolPointsDic.Count];
             int index = 0;
-            foreach (string key in plantsKeys)
+            foreach (string key in patrolKeys)
             {
                 string[] dataSets1 = key.Split('_');
                 Vector3 tempPoint = CommonTool.Vec3Parse(dataSets1[0]);
@@ -304,8 +302,8 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
                 index++;
             }
             Dictionary<string, object> patrolDic = patrolsDic["patrol (" + counter + ")"] as Dictionary<string, object>;
-            plantsKeys = patrolDic.Keys;
-            foreach (string key in plantsKeys)
+            patrolKeys = patrolDic.Keys;
+            foreach (string key in patrolKeys)
             {
                 string value = patrolDic[key] as string;
                 string[] dataSets = value.Split('_');
@@ -316,8 +314,8 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
                 soldier.mode = team.mode;
                 string[] datas = key.Split('_');
                 soldier.eulerAngles = CommonTool.Vec3Parse(datas[1]);
-                Vector3 trap = CommonTool.Vec3Parse(datas[0]);
-                soldier.position = trap;
+                Vector3 spawnPoint = CommonTool.Vec3Parse(datas[0]);
+                soldier.position = spawnPoint;
                 team.units.Add(soldier);
 
                 Patrol patrol = soldier.AddAspect<Patrol>();
@@ -327,7 +325,7 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
                 // make 4 routes, of which 0 to 2 loop.
                 if (counter <= patrolsDic.Count / 4)
                 {
-                    soldier.GetAspect<Patrol>().isLoop = true;
+                    patrol.isLoop = true;
                 }
             }
         }
@@ -389,8 +387,8 @@ Debug.Log(string.Format("<color=yellow>InitMachine.teamID :{0}  {1}</color>", so
 			soldier.mode = team.mode;
 			string[] datas = key.Split('_');
 			soldier.eulerAngles = CommonTool.Vec3Parse(datas[1]);
-			Vector3 trap = CommonTool.Vec3Parse(datas[0]);
-			soldier.position = trap;
+			Vector3 spawnPoint = CommonTool.Vec3Parse(datas[0]);
+			soldier.position = spawnPoint;
 			Patrol patrol = soldier.AddAspect<Patrol>();
 			patrol.patrolPoints = patrolPoints;
 			team.units.Add(soldier);

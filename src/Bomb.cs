@@ -84,9 +84,8 @@ class Bomb : MonoBehaviour
 		if(isExplode)
 		{
 			var effect = Instantiate(Resources.Load(effectPath)) as GameObject;
-			var effPos = this.transform.position;
 			// The effect keeps the bomb's x and z but is placed at a fixed height of 0.4.
-			effPos = new Vector3(this.transform.position.x, 0.4f, this.transform.position.z);
+			var effPos = new Vector3(this.transform.position.x, 0.4f, this.transform.position.z);
 			effect.transform.position =  effPos;
 			//声音
 			BattleGroundView.soundMgr.PlayClipAtPoint("Sounds/s_bomb", this.transform.position);

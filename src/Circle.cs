@@ -34,7 +34,7 @@ public class Circle : MonoBehaviour
     {
         // Each of the segments+1 steps adds an outer and an inner vertex: 60 segments give 122
         // vertices and 360 triangle indices.
-        int nbVertices = (int)(segments *2) + 2;
+        int nbVertices = segments *2 + 2;
         Vector3[] vertices = new Vector3[nbVertices];
         float angleRad = Mathf.Deg2Rad * angledegree;
         // Starts at angleDegree and after segments steps lands on zero.

@@ -83,7 +83,7 @@ public class Dagger : MonoBehaviour
             for(int i = 0; i < effList.Count; i++)
             {
                 //立即伤害
-                if("instantDamage" == effList[i])
+                if(BuffEffectEnum.InstantDamage == effList[i])
                 {
                     BattleGroundView.soundMgr.Play3DSoundOneShot("Sounds/OnDaggerHit", audioSource);
                     BattleManager.Instance.Perform(new DamageAction(_attacker.Unit, _target.Unit, (int)MixControl.GetMix(_curSkillData.Values[i])));
@@ -94,7 +94,7 @@ public class Dagger : MonoBehaviour
                     Destroy(effTran.gameObject, 2.0f);
                 }
                 //持续伤害
-                else if("continuousDamage" == effList[i])
+                else if(BuffEffectEnum.ContinuousDamage == effList[i])
                 {
                     //给目标添加debuff，持续减血
                     var bleed = _target.transform.GetOrAddComponent<Buffs.Bleed>();

@@ -10,10 +10,10 @@ public static class DestroyExtensions
     {
         foreach (var aspect in container.Aspects())
         {
-            var awakeAspect = aspect as IDestroy;
-            if (awakeAspect != null)
+            var destroyAspect = aspect as IDestroy;
+            if (destroyAspect != null)
             {
-                awakeAspect.Destroy();
+                destroyAspect.Destroy();
             }
         }
     }

@@ -184,8 +184,8 @@ public class EnemyAgent : UnitAgent {
     /// </summary>
     protected override void InitPlayer() {
         isLoseSightTarget = false;
-        NotificationExtensions.AddObserver(this, OnSeeTargetChage, "UnitSeeTargetChage", gameObject);
-        NotificationExtensions.AddObserver(this, OnSeeTargetStatusChage, "UnitSeeChage", gameObject);
+        this.AddObserver(OnSeeTargetChage, "UnitSeeTargetChage", gameObject);
+        this.AddObserver(OnSeeTargetStatusChage, "UnitSeeChage", gameObject);
         base.InitPlayer();
         m_sysExer = GetComponent<UnitEyeExer>();
         m_hearExer =GetComponent<UnitHearExer>();
@@ -234,8 +234,8 @@ public class EnemyAgent : UnitAgent {
     /// Does not call base.OnDestroy.
     /// </summary>
     protected override void OnDestroy() {
-        NotificationExtensions.RemoveObserver(this, OnSeeTargetChage, "UnitSeeTargetChage", gameObject);
-        NotificationExtensions.RemoveObserver(this, OnSeeTargetStatusChage, "UnitSeeChage", gameObject);
+        this.RemoveObserver(OnSeeTargetChage, "UnitSeeTargetChage", gameObject);
+        this.RemoveObserver(OnSeeTargetStatusChage, "UnitSeeChage", gameObject);
     }
 
     #endregion

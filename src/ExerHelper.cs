@@ -114,7 +114,7 @@ public class ExerHelper
 
     static public bool CheckPositionTaken(Transform trans, Vector3 pos)
     {
-        return CheckPositionTaken(trans, pos, 7680);
+        return CheckPositionTaken(trans, pos, (int)(Layers.Obstacle | Layers.Unit));
     }
 
     static public bool CheckPositionTaken(Vector3 pos, LayerMask layerMask)

@@ -47,14 +47,14 @@ public class HeroAgent : UnitAgent {
         base.Start();
         // Observers are added after base.Start, which runs InitPlayer, so m_unit is set before any
         // message arrives.
-        NotificationExtensions.AddObserver(this, OnUnitSetAttackTar, "UnitSetAttackTar", gameObject);
-        NotificationExtensions.AddObserver(this, OnUnitSetMoveDes, "UnitSetMoveDes", gameObject);
+        this.AddObserver(OnUnitSetAttackTar, "UnitSetAttackTar", gameObject);
+        this.AddObserver(OnUnitSetMoveDes, "UnitSetMoveDes", gameObject);
     }
 
     protected override void OnDestroy() {
         base.OnDestroy();
-        NotificationExtensions.RemoveObserver(this, OnUnitSetAttackTar, "UnitSetAttackTar", gameObject);
-        NotificationExtensions.RemoveObserver(this, OnUnitSetMoveDes, "UnitSetMoveDes", gameObject);
+        this.RemoveObserver(OnUnitSetAttackTar, "UnitSetAttackTar", gameObject);
+        this.RemoveObserver(OnUnitSetMoveDes, "UnitSetMoveDes", gameObject);
     }
 
     void OnMonsterPerformDeath(object sender, object msg) {

@@ -246,7 +246,7 @@ using Hero = PRIRORIO.Battle.Hero;
         if (SkillTarAlliance.Enemy == skillTarType)
         {
             // Enemy skills accept only targets on the Team2 layer.
-            if (tar.gameObject.layer != LayersExtensions.ToInt(Layers.Team2))
+            if (tar.gameObject.layer != Layers.Team2.ToInt())
             {
                 return;
             }

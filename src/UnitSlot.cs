@@ -91,7 +91,7 @@ public class UnitSlot : MonoBehaviour
                 RaycastHit hit;
                 // A ray from the slot at eye height toward this unit's hit point must hit
                 // nothing, or a Team1 object first, within range.
-                if (Physics.Raycast(checkPos, GetComponent<UnitView>().hitPoint.position - checkPos, out hit, ca.AttackRange, ~(1 << 11)))
+                if (Physics.Raycast(checkPos, GetComponent<UnitView>().hitPoint.position - checkPos, out hit, ca.AttackRange, ~(int)Layers.Team2))
                 {
                     if (hit.transform.gameObject.layer != Layers.Team1.ToInt())
                     {
@@ -155,14 +155,14 @@ public class UnitSlot : MonoBehaviour
                 }
 
                 Vector3 slotPosition = GetSlotPosition(k, i);
-                if (ExerHelper.CheckPositionTaken(slotPosition, 512))
+                if (ExerHelper.CheckPositionTaken(slotPosition, (int)Layers.Obstacle))
                 {
                     Gizmos.color = Color.blue;
                 }
 
                 Vector3 start = slotPosition + new Vector3(0, 0.5f, 0);
                 RaycastHit hit;
-                if (Physics.Raycast(start, transform.GetComponent<UnitView>().hitPoint.position - start, out hit, k, ~(1 << 11)))
+                if (Physics.Raycast(start, transform.GetComponent<UnitView>().hitPoint.position - start, out hit, k, ~(int)Layers.Team2))
                 {
                     if (hit.transform.gameObject.layer != Layers.Team1.ToInt())
                     {
