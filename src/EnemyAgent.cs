@@ -73,7 +73,7 @@ public class EnemyAgent : UnitAgent {
         if (m_busyTime <= 0) {
             m_busyTime = duration;
         }
-        m_busyTime -= PRIRORIO.Battle.GameTime.instance.deltaTime;
+        m_busyTime -= GameTime.instance.deltaTime;
         if (m_busyTime > 0) {
             // Faces the current noise position on every tick while the countdown lasts.
             transform.LookAt(m_hearExer.NoisyPos);
@@ -90,11 +90,11 @@ public class EnemyAgent : UnitAgent {
         if (m_busyTime <= 0) {
             m_busyTime = duration;
         }
-        m_busyTime -= PRIRORIO.Battle.GameTime.instance.deltaTime;
+        m_busyTime -= GameTime.instance.deltaTime;
         if (m_busyTime > 0) {
             // Turns 90 degrees per second of game time, so a 4 second look completes one full
             // turn.
-            transform.localEulerAngles += Vector3.up * 90 * PRIRORIO.Battle.GameTime.instance.deltaTime;
+            transform.localEulerAngles += Vector3.up * 90 * GameTime.instance.deltaTime;
             return EBTStatus.BT_RUNNING;
         }
         return EBTStatus.BT_SUCCESS;
@@ -115,9 +115,9 @@ public class EnemyAgent : UnitAgent {
     /// </summary>
     public void SetNoisePosAsDestination() {
         if (m_hearExer != null && m_hearExer.HasNoise) {
-            Quaternion direction = Quaternion.Euler(0, PRIRORIO.Battle.RandomUtils.instance.Obtain(0, 360), 0);
+            Quaternion direction = Quaternion.Euler(0, RandomUtils.instance.Obtain(0, 360), 0);
 
-            Vector3 rePos =  m_hearExer.NoisyPos + direction * Vector3.forward * PRIRORIO.Battle.RandomUtils.instance.Obtain(0, 1.4f) * 2;
+            Vector3 rePos =  m_hearExer.NoisyPos + direction * Vector3.forward * RandomUtils.instance.Obtain(0, 1.4f) * 2;
             m_moveDes = rePos;
         }
     }

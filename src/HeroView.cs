@@ -224,10 +224,10 @@ using Hero = PRIRORIO.Battle.Hero;
     /// <param name="R"></param>
     public void ShowCircle(float R)
     {
-        R =MixControl.GetMix(R);;
-        Circle dungeon = meshSectorTrans.GetOrAddComponent<Circle>(); 
+        R =MixControl.GetMix(R);
+        Circle circle = meshSectorTrans.GetOrAddComponent<Circle>(); 
         // Draws a full 360° ring 0.05 units thick at the scaled range.
-        dungeon.Init(R, R - 0.05f, 360f);
+        circle.Init(R, R - 0.05f, 360f);
     }
     protected override void OnUnitClick(object sender, object args)
     {
@@ -331,34 +331,34 @@ using Hero = PRIRORIO.Battle.Hero;
     {
         string skillName = _releaseData.Name;
     // The model spawns at the weapon node; skill state is reset before the type is chosen.
-    var effectPath = (Instantiate(Resources.Load(_releaseData.ModelPath)) as GameObject).transform;
-        effectPath.position = weaponNode.position;
+    var modelTrans = (Instantiate(Resources.Load(_releaseData.ModelPath)) as GameObject).transform;
+        modelTrans.position = weaponNode.position;
     ResetSkillStatus(null, null);
         // These thrown items follow a parabola from the weapon node to skillPos.
         if ("prop1" == skillName|| "skill7" == skillName|| "skill11" == skillName)
         {
             if ("skill7" == skillName) {
-                effectPath.GetOrAddComponent<Bomb>().Init(_releaseData);
+                modelTrans.GetOrAddComponent<Bomb>().Init(_releaseData);
             }
             else if ("prop1"== skillName) {
-            effectPath.GetOrAddComponent<SpiderMine>().Init(_releaseData);
+            modelTrans.GetOrAddComponent<SpiderMine>().Init(_releaseData);
             }
             else if ("skill11" == skillName)
             {
-                effectPath.GetOrAddComponent<TimeBomb>().Init(_releaseData);
+                modelTrans.GetOrAddComponent<TimeBomb>().Init(_releaseData);
             }
-        ParabolaPathByTwoPoints par = effectPath.GetOrAddComponent<ParabolaPathByTwoPoints>();    
+        ParabolaPathByTwoPoints par = modelTrans.GetOrAddComponent<ParabolaPathByTwoPoints>();    
     par.Init(skillPos, weaponNode.position);
         }
         else if ("skill1" == skillName) {
-        var bulletDagger =effectPath.GetOrAddComponent<Dagger>();
+        var bulletDagger =modelTrans.GetOrAddComponent<Dagger>();
 
             bulletDagger.Setup(skillTargetUnitView, 10f,this,_releaseData);
         }
         else if ("skill9" == skillName) {
-        var firethrower =effectPath.GetOrAddComponent<Flamethrower>();
+        var firethrower =modelTrans.GetOrAddComponent<Flamethrower>();
             firethrower.Init(_releaseData);
-        ParabolaPathByTwoPoints par = effectPath.GetOrAddComponent<ParabolaPathByTwoPoints>();    
+        ParabolaPathByTwoPoints par = modelTrans.GetOrAddComponent<ParabolaPathByTwoPoints>();    
     par.Init(skillPos, weaponNode.position);
         }
         return true;

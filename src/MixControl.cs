@@ -65,12 +65,12 @@ public static class MixControl
     /// <summary>
     /// 怪物HPmix
     /// </summary>
-    public static int GetMonsterHPMix(this int val, CoreSystem.MonsterData moster, int level)
+    public static int GetMonsterHPMix(this int val, CoreSystem.MonsterData monster, int level)
     {
         int OriginalHP = val.GetMix();
         // Difficulty counts from 1 and indexes per-difficulty growth, so difficulty 0 reads index
         // -1 and throws.
-        int HpUp = (moster.HpUp[CoreSystem.PrirorioDic.player.Difficulty - 1]).GetMix();
+        int HpUp = (monster.HpUp[CoreSystem.PrirorioDic.player.Difficulty - 1]).GetMix();
 
 
         // Scaled stat equals base plus growth times level, for example base 100, growth 20, level
@@ -81,13 +81,13 @@ public static class MixControl
     /// <summary>
     /// 怪物伤害Mix
     /// </summary>
-    public static int GetMonsterDamageMix(this int val, CoreSystem.MonsterData moster, int level)
+    public static int GetMonsterDamageMix(this int val, CoreSystem.MonsterData monster, int level)
     {
-        int OriginalHP = val.GetMix();
-        int HpUp = (moster.DamageUp[CoreSystem.PrirorioDic.player.Difficulty - 1]).GetMix();
+        int originalDamage = val.GetMix();
+        int damageUp = (monster.DamageUp[CoreSystem.PrirorioDic.player.Difficulty - 1]).GetMix();
 
 
-        return OriginalHP + HpUp * level;
+        return originalDamage + damageUp * level;
     }
 
 }

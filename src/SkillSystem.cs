@@ -61,9 +61,9 @@ internal class SkillSystem : Aspect, IObserve, IAwake, IDestroy
         var v = (int) value.GetMix();
         foreach (var hero in HeroView.heroViews)
         {
-            var el = Object.Instantiate(Resources.Load("Effects/e_add-crosses"), hero.transform) as GameObject;
-            el.transform.localPosition = Vector3.zero;
-            Object.Destroy(el, 2);
+            var effect = Object.Instantiate(Resources.Load("Effects/e_add-crosses"), hero.transform) as GameObject;
+            effect.transform.localPosition = Vector3.zero;
+            Object.Destroy(effect, 2);
             // Each hero is a separate root action, so any death reap runs once for each hero.
             BattleManager.Instance.Perform(new DamageAction(hero.Unit, hero.Unit, -v));
         }

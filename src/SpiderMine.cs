@@ -49,18 +49,18 @@ internal class SpiderMine : Bomb
     private UnitView CheckTarget()
     {
         var min = float.MaxValue;
-        UnitView retV = null;
+        UnitView nearest = null;
         foreach (var monsterView in MonsterView.monsterViews)
         {
             var sqrLen = (monsterView.transform.position - transform.position).sqrMagnitude;
             if (sqrLen <= sqrWarnR && sqrLen < min)
             {
                 min = sqrLen;
-                retV = monsterView;
+                nearest = monsterView;
             }
         }
 
-        return retV;
+        return nearest;
     }
 
     private IEnumerator StartWork()
@@ -80,9 +80,9 @@ internal class SpiderMine : Bomb
     /// </summary>
     protected override IEnumerator Refresh()
     {
-        var temp = CheckTarget();
-        if (null != temp)
-            target = temp;
+        var newTarget = CheckTarget();
+        if (null != newTarget)
+            target = newTarget;
 
         if (null != target)
         {

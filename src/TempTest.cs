@@ -76,8 +76,8 @@ public class TempTest : MonoBehaviour, IPointerClickHandler
             RaycastHit hitResult;
             if (Physics.Raycast(rayTmp, out hitResult))
             {
-                Vector3 hitetmp = hitResult.point;
-                _agent.SetDestination(hitetmp);
+                Vector3 hitPos = hitResult.point;
+                _agent.SetDestination(hitPos);
             }
         }
 

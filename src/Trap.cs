@@ -18,15 +18,15 @@ public class Trap : MonoBehaviour
         // chain is destroyed.
         if (string.Empty != chainName)
         {
-            List<GameObject> tmp;
-            if(!TrapManager.Instance.SameTraps.TryGetValue(chainName,out tmp))
+            List<GameObject> chain;
+            if(!TrapManager.Instance.SameTraps.TryGetValue(chainName,out chain))
             {
                 TrapManager.Instance.SameTraps[chainName] = new List<GameObject>();
 
-                tmp = TrapManager.Instance.SameTraps[chainName];
+                chain = TrapManager.Instance.SameTraps[chainName];
             }
             
-            tmp.Add(gameObject);
+            chain.Add(gameObject);
         }
 	}
 
@@ -38,13 +38,13 @@ public class Trap : MonoBehaviour
         }
 
         // Assumes every Team1 collider carries a UnitView whose Unit is a Hero.
-        var _unit = other.gameObject.GetComponent<UnitView>().Unit as Hero;
+        var hero = other.gameObject.GetComponent<UnitView>().Unit as Hero;
 
-        Debug.Log(string.Format("<color=yellow>进入陷阱unit.job:{0}</color>", _unit.job));
+        Debug.Log(string.Format("<color=yellow>进入陷阱unit.job:{0}</color>", hero.job));
 
-        TaskData td = new TaskData((int)MiniGameType.TrapPunish, gameObject.name, _unit.job);
+        TaskData taskData = new TaskData((int)MiniGameType.TrapPunish, gameObject.name, hero.job);
 
-        ForLuaHelper.SendMsgToLua(MsgDefine.UPDATE_TASK_DATA, td);
+        ForLuaHelper.SendMsgToLua(MsgDefine.UPDATE_TASK_DATA, taskData);
 
         // The report above is sent on every entry; only the count depends on triggerTimes.
         if (triggerTimes < 0) { return; }
@@ -54,15 +54,15 @@ public class Trap : MonoBehaviour
         {
             if (string.Empty != chainName)
             {
-                var tmp = TrapManager.Instance.SameTraps[chainName];
-                if (null != tmp)
+                var chain = TrapManager.Instance.SameTraps[chainName];
+                if (null != chain)
                 {
-                    foreach(GameObject gobj in tmp)
+                    foreach(GameObject trap in chain)
                     {
-                        Destroy(gobj);
+                        Destroy(trap);
                     }
 
-                    tmp.Clear();
+                    chain.Clear();
 
                     return;
                 }
@@ -79,13 +79,13 @@ public class Trap : MonoBehaviour
             return;
         }
 
-        var _unit = other.gameObject.GetComponent<UnitView>().Unit as Hero;
+        var hero = other.gameObject.GetComponent<UnitView>().Unit as Hero;
 
         // The trailing true marks this report as an exit.
-        TaskData td = new TaskData((int)MiniGameType.TrapPunish, gameObject.name, _unit.job, true);
+        TaskData taskData = new TaskData((int)MiniGameType.TrapPunish, gameObject.name, hero.job, true);
 
-        Debug.Log(string.Format("<color=yellow>离开陷阱unit.job:{0}</color>", _unit.job));
+        Debug.Log(string.Format("<color=yellow>离开陷阱unit.job:{0}</color>", hero.job));
 
-        ForLuaHelper.SendMsgToLua(MsgDefine.UPDATE_TASK_DATA, td);
+        ForLuaHelper.SendMsgToLua(MsgDefine.UPDATE_TASK_DATA, taskData);
     }
 }

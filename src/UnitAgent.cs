@@ -341,9 +341,9 @@ public class UnitAgent : Agent {
         if (m_busyTime <= 0) {
             m_busyTime = duration;
         }
-        m_busyTime -= PRIRORIO.Battle.GameTime.instance.deltaTime;
+        m_busyTime -= GameTime.instance.deltaTime;
         if (m_busyTime > 0) {
-            transform.localEulerAngles += Vector3.up * 90 * PRIRORIO.Battle.GameTime.instance.deltaTime;
+            transform.localEulerAngles += Vector3.up * 90 * GameTime.instance.deltaTime;
             return EBTStatus.BT_RUNNING;
         }
         return EBTStatus.BT_SUCCESS;

@@ -192,7 +192,7 @@ public class UnitEyeExer : MonoBehaviour
             }
             else
             {
-                isHit = false; ;
+                isHit = false;
                 if (lastHit != areaRender.position)
                 {
                     startAngle = curAngle;

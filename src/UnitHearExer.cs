@@ -12,7 +12,7 @@ public class UnitHearExer : MonoBehaviour
     /// <summary>
     /// Counted down in game seconds in Update, so a noise is held for one second.
     /// </summary>
-    const int NOISY_STAY_FRAME = 1;
+    const int NOISY_STAY_TIME = 1;
 
     IHearable m_unit;
     float m_timer;
@@ -50,7 +50,7 @@ public class UnitHearExer : MonoBehaviour
     public void SetNoisePos(Vector3 pos)
     {
         m_hasNoise = true;
-        m_timer = NOISY_STAY_FRAME;
+        m_timer = NOISY_STAY_TIME;
         m_noisyPos = pos;
     }
 

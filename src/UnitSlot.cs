@@ -30,8 +30,8 @@ public class UnitSlot : MonoBehaviour
         float angle = 360f / count;
 
         Vector3 center = transform.position;
-        Vector3 nvrm = new Vector3(0, 0, distance);
-        return center + Quaternion.Euler(new Vector3(0, angle * index, 0)) * nvrm;
+        Vector3 offset = new Vector3(0, 0, distance);
+        return center + Quaternion.Euler(new Vector3(0, angle * index, 0)) * offset;
     }
 
     /// <summary>
@@ -79,11 +79,11 @@ public class UnitSlot : MonoBehaviour
             float sqrMagnitude = (GetSlotPosition(ca.AttackRange, i) - pos).sqrMagnitude;
             if (sqrMagnitude < minSqrMagnitude)
             {
-                Vector3 slotPositon = GetSlotPosition(ca.AttackRange, i);
-                Vector3 checkPos = new Vector3(slotPositon.x, unitView.hitPoint.position.y, slotPositon.z);
+                Vector3 slotPosition = GetSlotPosition(ca.AttackRange, i);
+                Vector3 checkPos = new Vector3(slotPosition.x, unitView.hitPoint.position.y, slotPosition.z);
 
                 // Skips slots where the downward check finds something other than this attacker.
-                if (ExerHelper.CheckPositionTaken(unitView.transform, slotPositon))
+                if (ExerHelper.CheckPositionTaken(unitView.transform, slotPosition))
                 {
                     continue;
                 }
