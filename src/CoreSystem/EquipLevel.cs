@@ -79,8 +79,8 @@ namespace CoreSystem
                 {
                     PrirorioDic.dic.Add("equipLevel", new Dictionary<string, object>());
                     var decodes = Json.Deserialize(jsonString) as Dictionary<string, object>;
-                    var equipLever = decodes["equipLevel"] as List<object>;
-                    foreach (Dictionary<string, object> e in equipLever)
+                    var equipLevels = decodes["equipLevel"] as List<object>;
+                    foreach (Dictionary<string, object> e in equipLevels)
                     {
                         if (!PrirorioDic.dic["equipLevel"].ContainsKey(e["name"].ToString()))
                         {
