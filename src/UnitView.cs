@@ -327,7 +327,7 @@ public class UnitView : MonoBehaviour
         }
 
     }
-    protected IEnumerator Tmpe_OnPerformAttack(SyleRel.AspectContainer.IContainer game, GameAction gameAction)
+    protected IEnumerator Temp_OnPerformAttack(SyleRel.AspectContainer.IContainer game, GameAction gameAction)
     {
         AttackAction action = gameAction as AttackAction;
         if (action.source != _unit)
