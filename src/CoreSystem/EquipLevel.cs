@@ -29,11 +29,11 @@ namespace CoreSystem
             if (File.Exists(PathManager.encryptPath))
             {
                 Debug.Log("读取到加密文件    EquipLevel");
-                string pitafter = FileControl.DecryptFile(PathManager.encryptPath);
+                string decryptedStr = FileControl.DecryptFile(PathManager.encryptPath);
                 if (!PrirorioDic.dic.ContainsKey("equipLevel"))
                 {
                     PrirorioDic.dic.Add("equipLevel", new Dictionary<string, object>());
-                    var decodes = Json.Deserialize(pitafter) as Dictionary<string, object>;
+                    var decodes = Json.Deserialize(decryptedStr) as Dictionary<string, object>;
                     var dic = decodes["equipLevel"] as Dictionary<string, object>;
                     foreach (string key in dic.Keys)
                     {
